@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Scrolls the shop with the ScrolledArea behaviour.
+/// </summary>
+public class ShopPanel : ScrolledArea {
+	
+}
