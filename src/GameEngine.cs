@@ -571,6 +571,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		hideAndroidBottomBar();
 		StartCoroutine(scheduledHideBottomBar(1f));
 		initEveryplay();
+		setAntiCheat();
 	}
 
 	private IEnumerator scheduledInApps(float time)

@@ -141,12 +141,12 @@ public class LevelsToSelect : ScrolledArea {
 
 	public void updateStarsForButton(int number, LevelType type, bool unlocked, int stars){
 		// Expert level numbers start at zero, so they are shifted past all regular buttons.
-		int index = type == LevelType.REGULAR ? number : number + firstExpertButtonIndex;
+		int index = type == LevelType.NORMAL ? number : number + firstExpertButtonIndex;
 		buttons[index].updateUnlockedState(unlocked, stars);
 	}
 
 	public void enableNextLevel(int number, LevelType type){
-		int index = type == LevelType.REGULAR ? number : number + firstExpertButtonIndex;
+		int index = type == LevelType.NORMAL ? number : number + firstExpertButtonIndex;
 		// The final button has no next level to unlock.
 		if(index < buttons.Count - 1){
 			buttons[index+1].setUnlocked();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SimpleJSON;
 
 /// <summary>
 /// One level button on the map, with locked and unlocked looks and up to stars.Length stars.

@@ -1,0 +1,3 @@
+public enum AchievementId {
+	ALL_CHOPPERS, LEVELS10, LEVELS20, LEVELS40, LEVELS52, ALL_3_STARS
+}

@@ -1,0 +1,3 @@
+public enum Direction {
+	LEFT, RIGHT, UP, DOWN, NONE
+}

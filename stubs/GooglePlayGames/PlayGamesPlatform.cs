@@ -1,0 +1,51 @@
+// Stand-in for Google Play Games (sign-in, leaderboards, achievements): plain, no network; the local player signs in, reports are logged.
+using System;
+using UnityEngine;
+using GooglePlayGames.BasicApi.Multiplayer;
+
+namespace GooglePlayGames {
+	public class PlayGamesPlatform {
+		static PlayGamesPlatform instance;
+		bool authenticated;
+		readonly RealTimeClient realTime = new RealTimeClient();
+		internal InvitationReceivedDelegate invitationDelegate;
+
+		public static PlayGamesPlatform Instance {
+			get {
+				if (instance == null) instance = new PlayGamesPlatform();
+				return instance;
+			}
+		}
+
+		public RealTimeClient RealTime { get { return realTime; } }
+
+		public void Authenticate(Action<bool> callback, bool silent) {
+			authenticated = true;
+			Debug.Log("Signed in as " + RealTimeClient.localName);
+			if (callback != null) callback(true);
+		}
+
+		public bool IsAuthenticated() { return authenticated; }
+
+		public void SignOut() {
+			authenticated = false;
+			Debug.Log("Signed out");
+		}
+
+		public void ReportScore(long score, string board, Action<bool> callback) {
+			Debug.Log("ReportScore " + board + " " + score);
+			if (callback != null) callback(authenticated);
+		}
+
+		public void ReportProgress(string achievementId, double progress, Action<bool> callback) {
+			Debug.Log("ReportProgress " + achievementId + " " + progress);
+			if (callback != null) callback(authenticated);
+		}
+
+		public void ShowLeaderboardUI(string boardId) { Debug.Log("ShowLeaderboardUI " + boardId); }
+
+		public void ShowAchievementsUI() { Debug.Log("ShowAchievementsUI"); }
+
+		public void RegisterInvitationDelegate(InvitationReceivedDelegate d) { invitationDelegate = d; }
+	}
+}

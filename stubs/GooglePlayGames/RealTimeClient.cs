@@ -1,0 +1,83 @@
+// Stand-in for Google Play Games real-time rooms: plain, no network; a room holds the local player and one opponent the host plays.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GooglePlayGames.BasicApi.Multiplayer {
+	public interface RealTimeMultiplayerListener {
+		void OnRoomSetupProgress(float percent);
+		void OnRoomConnected(bool success);
+		void OnLeftRoom();
+		void OnPeersConnected(string[] ids);
+		void OnPeersDisconnected(string[] ids);
+		void OnRealTimeMessageReceived(bool isReliable, string senderId, byte[] data);
+	}
+
+	public class Participant {
+		public string ParticipantId;
+		public string DisplayName;
+	}
+
+	public class Invitation {
+		public Participant Inviter;
+	}
+
+	public delegate void InvitationReceivedDelegate(Invitation invitation, bool shouldAutoAccept);
+
+	public class RealTimeClient {
+		public static string localId = "p_local", localName = "You", opponentId = "p_opponent", opponentName = "Opponent";
+
+		RealTimeMultiplayerListener listener;
+		readonly List<Participant> connected = new List<Participant>();
+
+		public void CreateQuickGame(uint minOpponents, uint maxOpponents, uint variant, RealTimeMultiplayerListener l) { connect(l); }
+
+		public void CreateWithInvitationScreen(uint min, uint max, uint variant, RealTimeMultiplayerListener l) { connect(l); }
+
+		public void AcceptFromInbox(RealTimeMultiplayerListener l) { connect(l); }
+
+		void connect(RealTimeMultiplayerListener l) {
+			listener = l;
+			connected.Clear();
+			connected.Add(GetSelf());
+			connected.Add(opponent());
+			l.OnRoomSetupProgress(20);
+			l.OnPeersConnected(new string[] { opponentId });
+			l.OnRoomConnected(true);
+		}
+
+		public void SendMessageToAll(bool reliable, byte[] data) {
+			Debug.Log("Sent " + BitConverter.ToString(data).Replace("-", ""));
+		}
+
+		public void LeaveRoom() {
+			connected.Clear();
+			RealTimeMultiplayerListener l = listener;
+			listener = null;
+			if (l != null) l.OnLeftRoom();
+		}
+
+		public List<Participant> GetConnectedParticipants() { return new List<Participant>(connected); }
+
+		public Participant GetSelf() { return new Participant { ParticipantId = localId, DisplayName = localName }; }
+
+		Participant opponent() { return new Participant { ParticipantId = opponentId, DisplayName = opponentName }; }
+
+		/// <summary>Host only: the opponent's message reaches the room's listener.</summary>
+		public void receive(byte[] data) {
+			if (listener != null) listener.OnRealTimeMessageReceived(true, opponentId, data);
+		}
+
+		/// <summary>Host only: the opponent's invitation reaches the registered delegate.</summary>
+		public void invite() {
+			InvitationReceivedDelegate d = PlayGamesPlatform.Instance.invitationDelegate;
+			if (d != null) d(new Invitation { Inviter = opponent() }, false);
+		}
+
+		/// <summary>Host only: the opponent leaves the room.</summary>
+		public void opponentLeaves() {
+			connected.RemoveAll(p => p.ParticipantId == opponentId);
+			if (listener != null) listener.OnPeersDisconnected(new string[] { opponentId });
+		}
+	}
+}

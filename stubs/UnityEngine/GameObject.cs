@@ -1,0 +1,84 @@
+// Stand-in for the Unity engine (UnityEngine): GameObject, its components, activation and SendMessage.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public sealed class GameObject : Object {
+		internal List<Component> comps = new List<Component>();
+		internal bool self = true, prefab;
+		Transform t;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) {
+			this.name = name;
+			Engine.objects.Add(this);
+			t = new Transform();
+			Engine.attach(this, t);
+		}
+
+		public Transform transform { get { return t; } }
+		public string tag { get; set; } = "Untagged";
+		public int layer { get; set; }
+		public bool activeSelf { get { return self; } }
+		public bool activeInHierarchy { get { return self && ((object)t.p == null || t.p.go.activeInHierarchy); } }
+		/// <summary>Sends OnEnable/OnDisable (and a first Awake) down the hierarchy when that changes it.</summary>
+		public void SetActive(bool value) {
+			if (self == value) return;
+			bool was = activeInHierarchy;
+			self = value;
+			Engine.hierarchyChanged(this, was, inScene);
+		}
+
+		/// <summary>False for prefabs (Engine.makePrefab) and destroyed objects.</summary>
+		internal bool inScene {
+			get { Transform r = t; while ((object)r.p != null) r = r.p; return !r.go.prefab && !destroyed; }
+		}
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		/// <summary>Public array, List and string fields left null are filled with empty ones.</summary>
+		public Component AddComponent(Type type) {
+			Component c = (Component)Activator.CreateInstance(type, true);
+			Engine.attach(this, c);
+			Engine.fillDefaults(c);
+			if (!Engine.building && inScene && activeInHierarchy) Engine.wake(c);
+			return c;
+		}
+
+		public T GetComponent<T>() where T : class {
+			foreach (Component c in comps) { T r = c as T; if (r != null) return r; }
+			return null;
+		}
+		public T GetComponentInChildren<T>() where T : class {
+			T[] all = GetComponentsInChildren<T>();
+			return all.Length > 0 ? all[0] : null;
+		}
+		/// <summary>Depth first, this object first; inactive objects only when asked.</summary>
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class {
+			List<T> list = new List<T>();
+			collect(list, includeInactive);
+			return list.ToArray();
+		}
+		void collect<T>(List<T> list, bool inactive) where T : class {
+			if (!inactive && !activeInHierarchy) return;
+			foreach (Component c in comps) { T r = c as T; if (r != null) list.Add(r); }
+			foreach (Transform ch in t.children) ch.go.collect(list, inactive);
+		}
+
+		/// <summary>The first active scene object with that name, or null.</summary>
+		public static GameObject Find(string name) {
+			foreach (GameObject g in Engine.objects)
+				if (!g.destroyed && g.name == name && g.activeInHierarchy && g.inScene) return g;
+			return null;
+		}
+
+		/// <summary>Calls the method on every MonoBehaviour of this active object, enabled or not.</summary>
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
+			bool found = false;
+			if (activeInHierarchy)
+				foreach (Component c in comps.ToArray())
+					if (c is MonoBehaviour && !c.destroyed) found |= Engine.call(c, methodName, value, value != null);
+			if (!found && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+	}
+}

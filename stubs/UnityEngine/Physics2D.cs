@@ -1,0 +1,51 @@
+// Stand-in for the Unity engine (UnityEngine): 2D colliders, bodies and collisions (axis-aligned boxes, see Engine).
+using System;
+
+namespace UnityEngine {
+	public abstract class Collider2D : Behaviour {
+		public bool isTrigger;
+
+		/// <summary>The Rigidbody2D on this object or the nearest above it.</summary>
+		internal Rigidbody2D body() {
+			for (Transform t = transform; (object)t != null; t = t.p) {
+				Rigidbody2D b = t.go.GetComponent<Rigidbody2D>();
+				if (b != null) return b;
+			}
+			return null;
+		}
+
+		internal abstract bool box(out Vector2 min, out Vector2 max);
+	}
+
+	/// <summary>A box of size around offset, both scaled by the object's lossyScale.</summary>
+	public class BoxCollider2D : Collider2D {
+		public Vector2 size = new Vector2(1, 1);
+		public Vector2 offset;
+
+		internal override bool box(out Vector2 min, out Vector2 max) {
+			Vector3 s = transform.lossyScale;
+			Vector2 c = (Vector2)transform.position + new Vector2(offset.x * s.x, offset.y * s.y);
+			Vector2 h = new Vector2(Math.Abs(size.x * s.x) / 2, Math.Abs(size.y * s.y) / 2);
+			min = c - h; max = c + h;
+			return true;
+		}
+	}
+
+	/// <summary>Marks a body for the overlap messages; it does not move anything.</summary>
+	public class Rigidbody2D : Component { }
+
+	public class Collision2D {
+		public Collider2D collider { get; }
+		public GameObject gameObject { get { return collider.gameObject; } }
+		public Transform transform { get { return collider.transform; } }
+		public ContactPoint2D[] contacts { get; }
+		internal Collision2D(Collider2D other, Vector2 point) {
+			collider = other;
+			contacts = new[] { new ContactPoint2D { point = point } };
+		}
+	}
+
+	public struct ContactPoint2D {
+		public Vector2 point { get; internal set; }
+	}
+}
