@@ -974,7 +974,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 
 	protected bool isInGame()
 	{
-		return currentState == GameState.PLAYING || currentState == GameState.WAITING_FOR_START;
+		return currentState == GameState.PLAYING || currentState == GameState.WAITING_FOR_START || currentState == GameState.COUNTING;
 	}
 
 	protected void handleEnvironment(bool waiting)

@@ -1,27 +1,39 @@
 using UnityEngine;
 using System;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi.Multiplayer;
 
 /// <summary>
 /// Implements the multiplayer controller on Google Play room callbacks.
 /// </summary>
-public class GoogleServicesMultiplayerController : GeneralMultiplayerController {
+public class GoogleServicesMultiplayerController : GeneralMultiplayerController, RealTimeMultiplayerListener {
 
 	public GoogleServicesMultiplayerController (){
 	}
 
 	protected override void findOpponent (){
+		PlayGamesPlatform.Instance.RealTime.CreateWithInvitationScreen(minimumOpponents, maximumOpponents, gameVariation, this);
 	}
 	
 	protected override void quickRace () {
+		PlayGamesPlatform.Instance.RealTime.CreateQuickGame(minimumOpponents, maximumOpponents, gameVariation, this);
 	}
 
 	public override string getMyParticipantId()
 	{
-		return string.Empty;
+		return PlayGamesPlatform.Instance.RealTime.GetSelf().ParticipantId;
 	}
 
 
 	protected override void initPlayersList (){
+		currentPlayers.Clear();
+		foreach (Participant participant in PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants()) {
+			MultiplayerPlayer player = new MultiplayerPlayer(participant.DisplayName, participant.ParticipantId);
+			currentPlayers.Add(player);
+			if (player.playerId == getMyParticipantId()) {
+				currentPlayer = player;
+			}
+		}
 	}
 
 	public void OnLeftRoom()
@@ -34,6 +46,7 @@ public class GoogleServicesMultiplayerController : GeneralMultiplayerController 
 	}
 
 	public override void leaveRoom (){
+		PlayGamesPlatform.Instance.RealTime.LeaveRoom();
 	}
 
 	public override void initMultiplayerEngine (MPUpdateListener updateL, ActionWithBool onSuccess, Action onFailure, ActionWithFloat onProgress){
@@ -41,6 +54,8 @@ public class GoogleServicesMultiplayerController : GeneralMultiplayerController 
 		bool active = true;
 		Debug.Log ("Activating Google Play services");
 		if (active) {
+			PlayGamesPlatform.Activate();
+			PlayGamesPlatform.Instance.RegisterInvitationDelegate((invitation, shouldAutoAccept) => updateListener.notifyInvitationReceived(shouldAutoAccept));
 		}
 	}
 	
@@ -52,24 +67,34 @@ public class GoogleServicesMultiplayerController : GeneralMultiplayerController 
 
 	protected override void sendRawMessageToPeers(byte[] message, bool reliable = false)
 	{
+		PlayGamesPlatform.Instance.RealTime.SendMessageToAll(reliable, message);
 	}
 
 	public override void performSignIn()
 	{
+		PlayGamesPlatform.Instance.Authenticate((bool success) => {
+			if (success) {
+				onSignInSuccess();
+			} else {
+				onSignInFailure();
+			}
+		}, false);
 	}
 
 	public override void signOut (){
+		PlayGamesPlatform.Instance.SignOut();
 	}
 
 	public override bool IsAuthenticated (){
-		return false;
+		return PlayGamesPlatform.Instance.IsAuthenticated();
 	}
 
 	public void TrySilentSignIn(){
+		PlayGamesPlatform.Instance.Authenticate((bool success) => ShowMPStatus("Silent sign-in: " + success), true);
 	}
 
 	protected override void openInbox (){
-
+		PlayGamesPlatform.Instance.RealTime.AcceptFromInbox(this);
 		base.openInbox ();
 	}
 

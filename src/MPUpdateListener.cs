@@ -10,4 +10,5 @@ public interface MPUpdateListener {
 	void LeftRoomConfirmed();
 	void PlayerLeftRoom(string participantId);
 	void notifyInboxOpened();
+	void notifyInvitationReceived(bool shouldAccept);
 }

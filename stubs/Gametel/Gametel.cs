@@ -15,4 +15,7 @@ public static class Gametel {
 
 	/// <summary>Host only: called after each frame, so Down and Up last one frame.</summary>
 	public static void EndFrame() { down.Clear(); up.Clear(); }
+
+	/// <summary>Host only: every button released, for a new start.</summary>
+	public static void Clear() { held.Clear(); EndFrame(); }
 }

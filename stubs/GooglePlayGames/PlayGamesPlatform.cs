@@ -17,6 +17,11 @@ namespace GooglePlayGames {
 			}
 		}
 
+		public static PlayGamesPlatform Activate() {
+			Debug.Log("Google Play Games activated");
+			return Instance;
+		}
+
 		public RealTimeClient RealTime { get { return realTime; } }
 
 		public void Authenticate(Action<bool> callback, bool silent) {

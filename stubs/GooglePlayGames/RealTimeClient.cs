@@ -1,5 +1,6 @@
 // Stand-in for Google Play Games real-time rooms: plain, no network; a room holds the local player and one opponent the host plays.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -36,8 +37,15 @@ namespace GooglePlayGames.BasicApi.Multiplayer {
 
 		public void AcceptFromInbox(RealTimeMultiplayerListener l) { connect(l); }
 
+		/// <summary>The room connects 1.5 s of game time later, as a real room takes its time (the listener runs it).</summary>
 		void connect(RealTimeMultiplayerListener l) {
 			listener = l;
+			((MonoBehaviour)l).StartCoroutine(connectLater(l));
+		}
+
+		IEnumerator connectLater(RealTimeMultiplayerListener l) {
+			yield return new WaitForSeconds(1.5f);
+			if (listener != l) yield break;
 			connected.Clear();
 			connected.Add(GetSelf());
 			connected.Add(opponent());

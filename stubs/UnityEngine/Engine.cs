@@ -42,8 +42,9 @@ namespace UnityEngine {
 		/// <summary>The hierarchy under root becomes a prefab: no messages, not found, no physics.</summary>
 		public static void makePrefab(GameObject root) { root.prefab = true; }
 
-		/// <summary>Clears the scene, time, input, prefs and the random seed (0).</summary>
+		/// <summary>Unloads the scene (OnDisable, OnDestroy), then clears time, input, prefs and the random seed (0).</summary>
 		public static void reset() {
+			foreach (GameObject g in objects.ToArray()) if (!g.destroyed && (object)g.transform.p == null) destroyNow(g);
 			foreach (GameObject g in objects) g.destroyed = true;
 			foreach (Component c in components) c.destroyed = true;
 			objects.Clear(); components.Clear(); routines.Clear(); doomed.Clear(); touching.Clear();

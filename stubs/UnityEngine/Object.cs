@@ -27,6 +27,10 @@ namespace UnityEngine {
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.instantiate(original, true, position, rotation); }
 		/// <summary>Destroys at the end of the frame, or of the frame t seconds of game time later.</summary>
 		public static void Destroy(Object obj, float t = 0f) { Engine.destroyLater(obj, t); }
+		/// <summary>The components (or scripts) of type T on active scene objects, in creation order.</summary>
+		public static T[] FindObjectsOfType<T>() where T : Object {
+			return Engine.components.FindAll(c => c is T && !c.destroyed && c.go.activeInHierarchy && c.go.inScene).ConvertAll(c => (T)(object)c).ToArray();
+		}
 	}
 
 	public class Component : Object {
