@@ -2,27 +2,137 @@
 using UnityEngine;
 
 /// <summary>
-/// The three chapter levels. Level 1: start pad at (-5, -3), one victim at (-2, 0.3), the destination
-/// pad at (1, -3), a block above the victim (obstacle) and still water at y -4.5. Levels 2 and 3 copy
-/// its shape for now.
+/// The three chapter levels, between them every level part a chapter needs (`show NAME` prints a part).
+/// 1 "EASY TAKE OFF" (StarsLevel, 3 victims): start pad (-6.5, -3), a victim low over the rising water
+/// (-3.9, -3.65), a fuel can (-1, -0.8), a flag (1.4, 0.9), the destination pad (5, -3), a rock (-3, 2.5)
+/// and a windmill whose blades turn the other way at the first rescue, its gondola kept upright.
+/// 2 "HARBOUR" (StarsLevel, 2 victims): victims at (-3.1, 0.8) and (-5, 2.7), the destination pad sliding
+/// between x 1 and 3 (its depth held), birds crossing at y 4.5, a pump with its rod, a gate that opens and
+/// closes, a steam vent, clouds that follow the camera by half, a hovering patrol chopper.
+/// 3 "MOUNTAIN RESCUE" (EndlessChopperLevel, 3 victims): from the pad (-1.5, -3) mountains at x 2, -2, 2 (y
+/// -0.75, 2.4, 5.55, each victim 0.9 above), then the one carrying the destination pad (-2, 9.1); the camera
+/// and the water climb; a kite flies a curve, its light placed on it.
 /// </summary>
 public static class ChapterLevels {
 	public static GameObject[] build() {
-		return new GameObject[] {
-			level("level1", "EASY TAKE OFF", "HOLD AN ARROW TO FLY", "l1"),
-			level("level2", "SECOND FLIGHT", "", "l2"),
-			level("level3", "THIRD FLIGHT", "", "l3") };
+		return new GameObject[] { easyTakeOff(), harbour(), mountainRescue() };
 	}
 
-	static GameObject level(string name, string title, string hint, string key) {
-		StarsLevel l = Parts.level<StarsLevel>(name, title, key, 1);
-		l.hint = hint;
-		l.initialLanding = Parts.landing(l.transform, -5, -3);
-		l.destLanding = Parts.landing(l.transform, 1, -3);
+	static GameObject easyTakeOff() {
+		StarsLevel l = Parts.level<StarsLevel>("level1", "EASY TAKE OFF", "l1", 3);
+		Transform t = l.transform;
+		l.hint = "HOLD AN ARROW TO FLY";
+		l.maxFollowHeight = 0;
+		l.initialLanding = Parts.landing(t, -6.5f, -3);
+		l.destLanding = Parts.landing(t, 5, -3);
 		l.landings = new Landing[] { l.initialLanding, l.destLanding };
-		Parts.victim(l.transform, -2, 0.3f);
-		Parts.obstacle(l.transform, -2, 3, 2, 1);
-		Parts.water(l.transform, -4.5f);
+		Parts.risingWater(l, -4.5f).currentDestSpeed = 0.1f;
+		Parts.victim(t, -3.9f, -3.65f);
+		victim<Fuel>(t, -1, -0.8f);
+		Flag flag = victim<Flag>(t, 1.4f, 0.9f);
+		flag.flags = new PackedSprite[] { Build.add<PackedSprite>("flagRed", flag.transform), Build.add<PackedSprite>("flagBlue", flag.transform) };
+		Parts.obstacle(t, -3, 2.5f, 2, 1).name = "rock";
+		RotateRotor blades = Build.add<RotateRotor>("blades", Build.obj("windmill", t, 3.5f, 2.5f).transform);
+		blades.speed = 90;
+		Build.add<AlwaysTop>("gondola", blades.transform, 1, 0);
+		RotorChangeDirectionAction reverse = Build.add<RotorChangeDirectionAction>("windChange", t);
+		reverse.rotor = blades;
+		reverse.pointsForAction = 1;
+		l.actions = new CollectedAction[] { reverse };
 		return Build.prefab(l.gameObject);
+	}
+
+	static GameObject harbour() {
+		StarsLevel l = Parts.level<StarsLevel>("level2", "HARBOUR", "l2", 2);
+		Transform t = l.transform;
+		l.maxFollowHeight = 3;
+		l.initialLanding = Parts.landing(t, -6.5f, -3);
+		l.destLanding = Parts.landing(t, 1, -3);
+		l.landings = new Landing[] { l.initialLanding, l.destLanding };
+		PathMovingObject slide = l.destLanding.gameObject.AddComponent<PathMovingObject>();
+		slide.path = new Transform[] { Build.obj("slideLeft", t, 1, -3).transform, Build.obj("slideRight", t, 3, -3).transform };
+		slide.path[1].position = new Vector3(3, -3, 2);
+		slide.speed = 0.5f;
+		l.destLanding.gameObject.AddComponent<ConstantLocalZ>();
+		Parts.water(t, -4.5f);
+		Parts.victim(t, -3.1f, 0.8f);
+		Parts.victim(t, -5, 2.7f);
+		DynamicSpawner birds = Build.add<DynamicSpawner>("birds", t);
+		birds.startPosition = Build.obj("birdsStart", t, -10, 4.5f).transform;
+		birds.destPosition = Build.obj("birdsEnd", t, 10, 4.5f).transform;
+		birds.itemsDir = Direction.RIGHT;
+		birds.initialTimeout = 1;
+		birds.spawnTimeout = 4;
+		birds.maxRandomDiff = 0;
+		SpriteMovingObject bird = Build.add<SpriteMovingObject>("bird");
+		bird.model = Parts.obstacle(bird.transform, 0, 0, 0.6f, 0.3f).transform;
+		bird.sprite = bird.model.gameObject.AddComponent<PackedSprite>();
+		bird.sprite.width = 0.6f;
+		birds.movingObjectPrefabs = new GameObject[] { Build.prefab(bird.gameObject) };
+		l.dynamicSpawners = new DynamicSpawner[] { birds };
+		Pump pump = Build.add<Pump>("pump", t, -7.5f, 1);
+		pump.toRotateTransform = Build.obj("pumpArm", pump.transform).transform;
+		pump.minZRot = -20;
+		pump.maxZRot = 20;
+		pump.rotateSpeed = 40;
+		pump.waitTimeout = 0.5f;
+		Build.add<PumpLine>("pumpRod", t, -6.5f, 0).relativeTransform = Build.obj("pumpHead", pump.toRotateTransform, 1, 0).transform;
+		GameObjectSwitcher gate = Build.add<GameObjectSwitcher>("gate", t, 6, 0);
+		gate.gameObj = Parts.obstacle(gate.transform, 0, 0, 0.3f, 3);
+		gate.gameObj.name = "gateBeam";
+		gate.currentlyActive = true;
+		gate.initialTimeout = gate.switchTimeout = 2;
+		ParticleSwitcher vent = Build.add<ParticleSwitcher>("steamVent", t, 3, -4.5f);
+		vent.gameObject.AddComponent<AudioSource>();
+		vent.particleAudio = Build.clip("steamClip");
+		vent.particleSystem = Build.add<ParticleSystem>("steam", vent.transform);
+		vent.colliderObject = Parts.obstacle(vent.transform, 0, 1.5f, 0.6f, 3);
+		vent.colliderObject.name = "steamBlast";
+		vent.colliderObject.SetActive(false);
+		vent.initialTimeout = 1;
+		vent.switchTimeout = 2;
+		MovingInsideCameraObject clouds = Build.add<MovingInsideCameraObject>("clouds", t, 0, 6);
+		l.movingCameraObjects = new MovingInsideCameraObject[] { clouds };
+		Build.add<RotorScale>("patrolRotor", Build.add<MapChopper>("patrol", t, 6.5f, 3).transform, 0, 0.3f);
+		return Build.prefab(l.gameObject);
+	}
+
+	static GameObject mountainRescue() {
+		EndlessChopperLevel l = Parts.level<EndlessChopperLevel>("level3", "MOUNTAIN RESCUE", "l3", 3);
+		Transform t = l.transform;
+		l.cameraFollow = false;
+		l.cameraMoving = true;
+		l.initialLanding = Parts.landing(t, -1.5f, -3);
+		l.landings = new Landing[] { l.initialLanding, l.initialLanding };
+		Parts.risingWater(l, -4.5f);
+		l.removeMountainPosition = Parts.followCamera(l, "removeMountains", -12);
+		l.mountainSpawners = new MountainSpawner[] { Parts.spawner(t, "leftSide", -2, -2), Parts.spawner(t, "rightSide", 2, 2) };
+		l.baseFirstSpawn = Build.obj("firstMountain", t, 0, -1).transform;
+		l.minYMargin = l.maxYMargin = 2;
+		DynamicMountain rock = Parts.mountain<DynamicMountain>("rock", 1.2f);
+		rock.victimSpawnPoint.localPosition = new Vector3(0, 0.9f, 0);
+		l.mountainsPrefabs = new DynamicMountain[] { rock };
+		DynamicLandingMountain top = Build.prefab(Build.add<DynamicLandingMountain>("landingRock"));
+		top.bottomPoint = top.basePoint = top.victimSpawnPoint = Build.obj("bottom", top.transform, 0, -0.5f).transform;
+		top.landing = Parts.landing(top.transform, 0, 0.15f);
+		l.landingMountainPrefab = top;
+		PathMovingObject kite = Build.add<PathMovingObject>("kite", t, 0, 3);
+		kite.bezier = true;
+		kite.path = new Transform[] {
+			Build.obj("kite1", t, 0, 3).transform, Build.obj("kite2", t, 1.5f, 4.5f).transform, Build.obj("kite3", t, 0, 6).transform,
+			Build.obj("kite4", t, -1.5f, 4.5f).transform, Build.obj("kite5", t, 0, 3).transform };
+		Build.add<PlaceObject>("kiteLight", t).relativeTransform = kite.transform;
+		return Build.prefab(l.gameObject);
+	}
+
+	/// <summary>A victim of type T (Flag, Fuel) as Parts.victim makes one.</summary>
+	static T victim<T>(Transform parent, float x, float y) where T : Victim {
+		T v = Build.add<T>(typeof(T).Name.ToLower(), parent, x, y);
+		v.gameObject.tag = "collectable";
+		Build.box(v.gameObject, 0.4f, 0.6f, true);
+		v.gameObject.AddComponent<AudioSource>();
+		v.explosionPrefab = Parts.explosion;
+		Build.clips(v);
+		return v;
 	}
 }

@@ -2,8 +2,12 @@
 using UnityEngine;
 
 /// <summary>
-/// The endless level: an EndlessChopperLevel (victimsToCollect -1) with a start pad, two mountain
-/// spawners, two mountain prefabs, rising water and a removal point that follows the camera.
+/// The endless level: an EndlessChopperLevel (victimsToCollect -1) on a start pad at (0, -3), with ledges
+/// out of the left and right sides, a victim on each tip (tips x -3.5..-1.5 and 1.5..3.5); a RocketSpawner
+/// (prepared on mountain 6, 12...: the next two go to the borders, then the rocket flies up the middle);
+/// a PlaneSpecialEmiter (mountain 10, 15...: a lane of planes); rocks and clouds from two
+/// DecorationsGenerators; rising water with a DeathArea; mountains go back to the pool 8 below the camera.
+/// PoolLog on the pooled copies shows their recycling in the log.
 /// </summary>
 public static class EndlessLevel {
 	public static GameObject build() {
@@ -11,11 +15,148 @@ public static class EndlessLevel {
 		l.cameraFollow = false;
 		l.initialLanding = Parts.landing(l.transform, 0, -3);
 		l.landings = new Landing[] { l.initialLanding };
-		l.mountainSpawners = new MountainSpawner[] { Parts.spawner(l.transform, "leftSpawner", -6, -2), Parts.spawner(l.transform, "rightSpawner", 2, 6) };
-		l.mountainsPrefabs = new DynamicMountain[] { Parts.mountain<DynamicMountain>("mountainA", 2), Parts.mountain<DynamicMountain>("mountainB", 3) };
-		l.baseFirstSpawn = Build.obj("firstSpawn", l.transform, 0, -1).transform;
+		l.mountainSpawners = new MountainSpawner[] {
+			Parts.spawner(l.transform, "leftSpawner", -3.5f, -1.5f), Parts.spawner(l.transform, "rightSpawner", 1.5f, 3.5f) };
+		DynamicMountain longLedge = ledge<DynamicMountain>("ledgeRightLong", 1, 5);
+		longLedge.minimalPointsToSpawn = 3;
+		// Its crate (the MovingObject) stays put: DynamicMovingObstacle.startItem has no caller.
+		DynamicMovingObstacle crane = ledge<DynamicMovingObstacle>("craneLeft", 0, 4);
+		crane.mobject = mover("crate", crane.transform, -3, 0.75f, 0.6f, 1, 0, true);
+		l.mountainsPrefabs = new DynamicMountain[] {
+			ledge<DynamicMountain>("ledgeLeft", 0, 3), ledge<DynamicMountain>("ledgeRight", 1, 3), crane, longLedge };
+		l.minYMargin = 1;
+		l.maxYMargin = 2;
+		// The first ledge's victim is met by a chopper flying right from the pad.
+		l.baseFirstSpawn = Build.obj("firstSpawn", l.transform, 0, -2.65f).transform;
 		l.removeMountainPosition = Parts.followCamera(l, "removeMountain", -8);
 		Parts.risingWater(l, -4.5f);
+		l.specialsEmitters = new SpecialObstacleEmiter[] { rocket(l), planes(l) };
+		l.decorationGenerators = new DecorationsGenerator[] { decorations(l, "left", -8.5f, -6.5f), decorations(l, "right", 6.5f, 8.5f) };
 		return Build.prefab(l.gameObject);
+	}
+
+	/// <summary>
+	/// A mountain prefab: a ledge of width w, 0.5 high, from its tip at the root out to the left (side 0)
+	/// or right (side 1) border, one victim location on the tip; only that side's spawner uses it.
+	/// </summary>
+	static T ledge<T>(string name, int side, float w) where T : DynamicMountain {
+		T m = Build.add<T>(name);
+		m.gameObject.AddComponent<PoolLog>();
+		Parts.obstacle(m.transform, side == 0 ? -w / 2 : w / 2, 0, w, 0.5f);
+		m.bottomPoint = m.basePoint = Build.obj("bottom", m.transform, 0, -0.25f).transform;
+		m.victimSpawnPoint = Build.obj("victimSpawn", m.transform, 0, 0.55f).transform;
+		m.victimLocations = new Transform[] { m.victimSpawnPoint };
+		m.victimPrefabs = new GameObject[] { Parts.victimPrefab };
+		m.sideSupported = new bool[] { side == 0, side == 1 };
+		m.numberInList = 2;
+		return Build.prefab(m);
+	}
+
+	/// <summary>A SpriteMovingObject of w x h (solid: an obstacle box), under parent or else a prefab.</summary>
+	static SpriteMovingObject mover(string name, Transform parent, float x, float y, float w, float h, float speed, bool solid) {
+		SpriteMovingObject o = Build.add<SpriteMovingObject>(name, parent, x, y);
+		o.model = Build.obj("model", o.transform).transform;
+		o.sprite = o.model.gameObject.AddComponent<PackedSprite>();
+		o.sprite.width = w;
+		o.sprite.height = h;
+		o.horizontal = w > h;
+		o.initialSpeed = speed;
+		if (solid) {
+			o.gameObject.layer = GameEngine.OBSTACLE_LAYER;
+			Build.box(o.gameObject, w, h);
+		}
+		return parent == null ? Build.prefab(o) : o;
+	}
+
+	/// <summary>A DynamicSpawner under parent sending item from start to dest.</summary>
+	static DynamicSpawner spawner(string name, Transform parent, Transform start, Transform dest, Direction dir, GameObject item) {
+		DynamicSpawner s = Build.add<DynamicSpawner>(name, parent);
+		s.startPosition = start;
+		s.destPosition = dest;
+		s.itemsDir = dir;
+		s.movingObjectPrefabs = new GameObject[] { item };
+		return s;
+	}
+
+	/// <summary>The rocket, up the middle from below the camera's view to above it.</summary>
+	static RocketSpawner rocket(EndlessChopperLevel l) {
+		RocketSpawner r = Build.add<RocketSpawner>("rocketSpawner", l.transform);
+		r.rocketMountainsNumber = 6;
+		r.mountainsToBorderNumber = 4;
+		r.spawner = spawner("rockets", r.transform, Parts.followCamera(l, "rocketStart", -6), Parts.followCamera(l, "rocketEnd", 6),
+			Direction.UP, mover("rocket", null, 0, 0, 0.3f, 1.2f, 6, true).gameObject);
+		// Only emittObstacle fires it: no timed spawns.
+		r.spawner.continueSpawning = false;
+		return r;
+	}
+
+	/// <summary>
+	/// A DynamicPlaneSpawner prefab in the middle (x 0) with two lanes, planes flying right and flying left;
+	/// the active lane starts with one plane somewhere on its way and sends another every 4 to 6 s (sooner
+	/// with more points).
+	/// </summary>
+	static DynamicPlaneSpawner planeSpawner(string name, GameObject item, bool clouds) {
+		DynamicPlaneSpawner p = Build.add<DynamicPlaneSpawner>(name);
+		if (!clouds) p.gameObject.AddComponent<PoolLog>();
+		p.hasPredefinedXPos = true;
+		p.bottomPoint = p.basePoint = Build.obj("bottom", p.transform, 0, -0.5f).transform;
+		p.victimSpawnPoint = Build.obj("top", p.transform, 0, 0.5f).transform;
+		Transform left = Build.obj("left", p.transform, -10).transform, right = Build.obj("right", p.transform, 10).transform;
+		p.planesSpawners = new DynamicSpawner[] {
+			spawner(name + "Right", p.transform, left, right, Direction.RIGHT, item), spawner(name + "Left", p.transform, right, left, Direction.LEFT, item) };
+		foreach (DynamicSpawner s in p.planesSpawners) {
+			s.hasInitialItem = true;
+			s.randomizeX = true;
+			s.endlessClouds = clouds;
+			s.spawnTimeout = 4;
+		}
+		return Build.prefab(p);
+	}
+
+	static PlaneSpecialEmiter planes(EndlessChopperLevel l) {
+		PlaneSpecialEmiter e = Build.add<PlaneSpecialEmiter>("planeEmitter", l.transform);
+		e.emitEveryPoints = 5;
+		e.minPoints = 5;
+		e.planeSpawner = planeSpawner("planes", mover("plane", null, 0, 0, 1.2f, 0.4f, 1.5f, true).gameObject, false);
+		return e;
+	}
+
+	/// <summary>
+	/// Rocks (and, on the right, clouds) every 3 to 4.5 units up one side, between x1 and x2: four from 5
+	/// below the start, then one whenever the last is more than 3 below a point 6 above the camera.
+	/// </summary>
+	static DecorationsGenerator decorations(EndlessChopperLevel l, string side, float x1, float x2) {
+		DecorationsGenerator g = Build.add<DecorationsGenerator>(side + "Decorations", l.transform);
+		g.leftLoc = Build.obj("left", g.transform, x1).transform;
+		g.rightLoc = Build.obj("right", g.transform, x2).transform;
+		g.initialSpawnPos = Build.obj("initialSpawn", g.transform, 0, -5).transform;
+		g.itemSpawnPoint = Parts.followCamera(l, side + "DecorationsSpawn", 6);
+		g.itemsParent = g.transform;
+		g.minDecorationYDiff = 3;
+		g.randomDEcorationYDiff = 1.5f;
+		g.initialDecorationsNum = 4;
+		DynamicMountain rock = Build.add<DynamicMountain>(side + "Rock");
+		rock.gameObject.AddComponent<PoolLog>();
+		g.mountainsPrefabs = side == "left" ? new DynamicMountain[] { Build.prefab(rock) }
+			: new DynamicMountain[] { Build.prefab(rock), planeSpawner("clouds", mover("cloud", null, 0, 0, 2, 1, 0.5f, false).gameObject, true) };
+		return g;
+	}
+}
+
+/// <summary>Logs a pooled copy going back to the pool and coming out of it again, with its number.</summary>
+public class PoolLog : MonoBehaviour {
+	static int copies;
+	int number;
+	bool spawned;
+
+	void Awake() { number = ++copies; }
+
+	void OnEnable() {
+		if (spawned) Debug.Log("pool: " + name + " #" + number + " out again");
+		spawned = true;
+	}
+
+	void OnDisable() {
+		Debug.Log(string.Format(System.Globalization.CultureInfo.InvariantCulture, "pool: {0} #{1} back at y {2:F1}", name, number, transform.position.y));
 	}
 }

@@ -10,7 +10,7 @@ using UnityEngine;
 /// <summary>
 /// Starts the game (scene, prefs, first frame) and runs commands, one a line:
 /// wait SECONDS, press KEY, release KEY, mousedown X Y, mouseup, gametel N down|up, click OBJECT METHOD,
-/// level N, receive HEX, invite, leave, screen, quit. Blank lines and lines starting with # are skipped.
+/// level N, receive HEX, invite, leave, screen, show NAME, quit. Blank lines and lines starting with # are skipped.
 /// Each input command runs one frame after it.
 /// </summary>
 public class Host {
@@ -113,6 +113,10 @@ public class Host {
 		case "screen":
 			screen();
 			return true;
+		case "show":
+			args(a, 1, "show NAME");
+			show(a[1]);
+			return true;
 		case "quit":
 			return false;
 		default:
@@ -161,8 +165,8 @@ public class Host {
 
 	/// <summary>
 	/// The state and money, each shown panel (not inside another) with its shown labels that have a
-	/// text (`name "text"`, or just the name when that is the text), the menu or map chopper and
-	/// every Chopper.
+	/// text (`name "text"`, or just the name when that is the text), the menu or map chopper, the music and the last GameEngine clip, and
+	/// every Chopper (" ghost" when the online opponent moves it).
 	/// </summary>
 	void screen() {
 		w.WriteLine(string.Format(inv, "[{0:F2}] {1}, money ${2}", Time.time, state, GameManager.getGameManager().getCurrentMoney()));
@@ -174,7 +178,7 @@ public class Host {
 		if (menu != null && menu.activeInHierarchy) w.WriteLine("  menu chopper " + menu.name + " " + pos(menu.transform));
 		AudioSource music = engine.guiController.audio, sound = engine.audio;
 		w.WriteLine("  music " + (music.isPlaying ? music.clip.name : "stopped") + ", last sound " + (sound.isPlaying ? sound.clip.name : "none"));
-		foreach (Chopper c in UnityEngine.Object.FindObjectsOfType<Chopper>()) w.WriteLine("  chopper " + c.name + " " + pos(c.transform));
+		foreach (Chopper c in UnityEngine.Object.FindObjectsOfType<Chopper>()) w.WriteLine("  chopper " + c.name + " " + pos(c.transform) + " " + c.getCurrentState() + ((bool)get(c, "isAIMoved") ? " ghost" : ""));
 	}
 
 	static bool top(UIPanel p) {
@@ -183,4 +187,17 @@ public class Host {
 	}
 
 	static string pos(Transform t) { return string.Format(inv, "({0:F2}, {1:F2})", t.position.x, t.position.y); }
+
+	/// <summary>Each shown object of that name: position, z rotation, scale, a sprite's tint and its hidden children.</summary>
+	void show(string name) {
+		Transform[] found = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name).ToArray();
+		if (found.Length == 0) w.WriteLine("  " + name + " not shown");
+		foreach (Transform t in found) {
+			PackedSprite s = t.GetComponent<PackedSprite>();
+			string hidden = string.Join(" ", t.Cast<Transform>().Where(c => !c.gameObject.activeSelf).Select(c => c.name));
+			w.WriteLine(string.Format(inv, "  {0} ({1:F2}, {2:F2}, {3:F2}) rot {4:F0} scale ({5:F2}, {6:F2}){7}{8}", name, t.position.x, t.position.y,
+				t.position.z, t.eulerAngles.z, t.localScale.x, t.localScale.y, s == null ? "" : string.Format(inv, " tint ({0}, {1}, {2})", s.color.r, s.color.g, s.color.b),
+				hidden == "" ? "" : ", hidden: " + hidden));
+		}
+	}
 }

@@ -2,20 +2,26 @@
 using UnityEngine;
 
 /// <summary>
-/// The online race: an OnlineTwoPlayerMultiplayer with three victims to collect, the left and right
-/// pads (landings 0 and 1), two mountain spawners, a mountain prefab and rising water.
+/// The online race: an OnlineTwoPlayerMultiplayer with one target victim on a mountain in the middle,
+/// between the left and right pads (landings 0 and 1, where the host and the other player start),
+/// over the water (EndlessChopperLevel sets its speed on each point).
+/// TwoPlayerEndlessLevel spawns that mountain from the two spawners at the start; its predefined x
+/// puts it at the same distance from both pads. From the left pad: hold RightArrow 1.8 s, then fall
+/// onto the victim.
 /// </summary>
 public static class RaceLevel {
 	public static GameObject build() {
-		OnlineTwoPlayerMultiplayer l = Parts.level<OnlineTwoPlayerMultiplayer>("race", "RACE", "race", 3);
+		OnlineTwoPlayerMultiplayer l = Parts.level<OnlineTwoPlayerMultiplayer>("race", "RACE", "race", 1);
 		l.cameraFollow = false;
 		l.landings = new Landing[] { Parts.landing(l.transform, -5, -3), Parts.landing(l.transform, 5, -3) };
 		l.initialLanding = l.landings[0];
 		l.destLanding = l.landings[1];
-		l.mountainSpawners = new MountainSpawner[] { Parts.spawner(l.transform, "leftSpawner", -6, -2), Parts.spawner(l.transform, "rightSpawner", 2, 6) };
-		l.mountainsPrefabs = new DynamicMountain[] { Parts.mountain<DynamicMountain>("raceMountain", 2) };
-		l.baseFirstSpawn = Build.obj("firstSpawn", l.transform, 0, -1).transform;
-		l.removeMountainPosition = Parts.followCamera(l, "removeMountain", -8);
+		l.mountainSpawners = new MountainSpawner[] { Parts.spawner(l.transform, "leftSpawner", -3, -1), Parts.spawner(l.transform, "rightSpawner", 1, 3) };
+		DynamicMountain m = Parts.mountain<DynamicMountain>("raceMountain", 2);
+		m.hasPredefinedXPos = true;
+		l.mountainsPrefabs = new DynamicMountain[] { m };
+		l.baseFirstSpawn = Build.obj("firstSpawn", l.transform, 0, -2.05f).transform;
+		l.removeMountainPosition = Build.obj("removeMountain", l.transform, 0, -8).transform;
 		Parts.risingWater(l, -4.5f);
 		return Build.prefab(l.gameObject);
 	}

@@ -53,6 +53,7 @@ public static class Scene {
 		Build.label("lightLabel", light.lightPanel.transform, "VICTIM NEAR");
 		light.lightPanel.gameObject.SetActive(false);
 		m.choppers[2].GetComponent<Chopper>().lightObject = light;
+		m.choppers[2].GetComponent<Chopper>().showLightDistance = 1.5f;
 		m.multiplayerChoppers = new GameObject[] { chopper("raceRed", 0, 1, true), chopper("raceBlue", 0, 1, true) };
 		m.multiplayerChoppers[1].GetComponent<Chopper>().playerColor = PlayerColor.BLUE;
 		m.landing = Build.prefab(Parts.landing(null, 0, 0).gameObject);

@@ -1947,7 +1947,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 
 	protected void updatePoints()
 	{
-		if (!currentLevel.isEndless())
+		if (!currentLevel.isEndless() && !playingMultiplayer)
 		{
 			guiController.setPointsLabel(string.Format("{0}{1}/{2}", string.Empty, currentLevel.getCurrentPoints(), currentLevel.getDestPoints()));
 		}

@@ -56,8 +56,8 @@ namespace UnityEngine {
 		}
 
 		/// <summary>
-		/// One frame: time, pending Awake/OnEnable, Start, Update, coroutines, physics messages,
-		/// end-of-frame destroys, then the one-frame input flags are cleared.
+		/// One frame: time, pending Awake/OnEnable, Start, Update, coroutines, the destroys due,
+		/// physics messages, the destroys they asked for, then the one-frame input flags are cleared.
 		/// </summary>
 		public static void step() {
 			frame++;
@@ -76,15 +76,21 @@ namespace UnityEngine {
 			foreach (Coroutine r in routines.ToArray())
 				if (r.ready()) r.advance();
 			routines.RemoveAll(r => r.done);
+			destroyDue();
 			physics();
+			destroyDue();
+			objects.RemoveAll(g => g.destroyed);
+			components.RemoveAll(c => c.destroyed);
+			Input.endFrame();
+		}
+
+		/// <summary>Destroys what is due; before physics too, as Unity's physics never meets what this frame destroyed.</summary>
+		static void destroyDue() {
 			for (bool any = true; any; ) {
 				any = false;
 				foreach (KeyValuePair<Object, double> d in doomed.ToArray())
 					if (d.Value <= now + 1e-6) { doomed.Remove(d); destroyNow(d.Key); any = true; }
 			}
-			objects.RemoveAll(g => g.destroyed);
-			components.RemoveAll(c => c.destroyed);
-			Input.endFrame();
 		}
 
 		/// <summary>Sends a message (e.g. OnApplicationFocus with true) to every enabled script of the scene.</summary>

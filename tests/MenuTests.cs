@@ -1,0 +1,325 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 7: shop, settings, purchases, ads, leaderboards, share and rate through the host's scene,
+/// then the rules they rest on.
+/// </summary>
+public class MenuTests
+{
+	static readonly string[] toLevel1 = { "click GameEngine handleMainMenuTap", "wait 1", "press Space", "release Space", "wait 1" };
+	const string interstitial = "Interstitial shown";
+
+	static GameManager manager { get { return GameManager.getGameManager(); } }
+
+	static int count(string text, string part)
+	{
+		return Regex.Matches(text, Regex.Escape(part)).Count;
+	}
+
+	/// <summary>What the game printed while a runs (no frame).</summary>
+	static string during(TestHost t, Action a)
+	{
+		int from = t.output.Length;
+		a();
+		return t.output.Substring(from);
+	}
+
+	/// <summary>The level ends as a landing on its destination ends it (the levels are issue 4's).</summary>
+	static string win(TestHost t)
+	{
+		object level = Host.get(t.engine, "currentLevel");
+		return during(t, () => {
+			typeof(ChopperLevel).GetMethod("handleFinishedLevel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(level, null);
+			t.run("wait 1");
+		});
+	}
+
+	/// <summary>The chopper explodes as on an obstacle, and the lost panel comes.</summary>
+	static string crash(TestHost t)
+	{
+		return during(t, () => {
+			t.engine.currentChopper.handleDied(true, 0);
+			t.run("wait 1.5");
+		});
+	}
+
+	/// <summary>
+	/// A game on chapter level `index` (waiting for the first press), with the levels and map buttons
+	/// the scene lacks filled with copies of its own.
+	/// </summary>
+	static TestHost atLevel(int index)
+	{
+		TestHost t = new TestHost();
+		GameObject[] levels = manager.levels;
+		manager.levels = new GameObject[Math.Max(levels.Length, index + 1)];
+		for (int i = 0; i < manager.levels.Length; i++)
+		{
+			manager.levels[i] = levels[Math.Min(i, levels.Length - 1)];
+			if (i >= levels.Length) t.engine.levelsSelectHandler.addButton(t.engine, i, LevelType.NORMAL, true, -1);
+		}
+		manager.setCurrentLevel(index, LevelType.NORMAL);
+		t.run("click GameEngine continueGame", "wait 1");
+		return t;
+	}
+
+	[Fact]
+	public void theShopSellsChoppersAndTheSelectedOneFliesInTheNextRuns()
+	{
+		using (TestHost t = new TestHost())
+		{
+			manager.increaseMoney(60);
+			t.run("click GameEngine showShop", "click chopperCircle2 buyChopper", "wait 0.6");
+			Assert.Equal(GameState.SHOP, t.state);
+			Assert.Equal("lockedClip", t.engine.audio.clip.name);
+			Assert.Equal(60, manager.getCurrentMoney());
+			string bought = t.run("click chopperCircle1 buyChopper", "wait 1", "screen");
+			Assert.Equal("boughtClip", t.engine.audio.clip.name);
+			Assert.Contains("shopPanel: shopMoneyLabel \"$10\", circle \"CHOPPER 0 $0\", circle \"CHOPPER 1 $50\", circle \"CHOPPER 2 $150\", locked", bought);
+			Assert.DoesNotContain("ach_all_choppers", bought);
+			manager.increaseMoney(150);
+			Assert.Contains("ReportProgress ach_all_choppers 100", t.run("click chopperCircle2 buyChopper"));
+			Assert.DoesNotContain("shopPanel", t.run("click GameEngine backFromShopToMain", "screen"));
+			Assert.Equal(GameState.MAIN_MENU, t.state);
+
+			string menu = t.run("click GameEngine showShop", "click chopperCircle1 selectChopper", "screen");
+			Assert.Equal(GameState.MAIN_MENU, t.state);
+			Assert.Contains("menu chopper chopper1(Clone)", menu);
+			Assert.DoesNotContain("shopPanel", menu);
+			t.run(toLevel1);
+			Assert.Equal("chopper1(Clone)", t.engine.currentChopper.name);
+
+			t.restart();
+			Assert.Equal(10, manager.getCurrentMoney());
+			Assert.True(manager.ownsAllChoppers());
+			Assert.Contains("mainMenuMoneyLabel \"$10\"", t.run("screen"));
+			Assert.Contains("menu chopper chopper1(Clone)", t.run("screen"));
+			Assert.Equal(0, Engine.errors);
+		}
+	}
+
+	[Fact]
+	public void settingsAreShownSwitchedAndKeptOnlyWhenConfirmed()
+	{
+		using (TestHost t = new TestHost())
+		{
+			Assert.Contains("settingsMusicLabel \"MUSIC ON\", settingsSoundLabel \"SOUND ON\", settingsRecordingLabel \"RECORDING ON\"",
+				t.run("click GameEngine showSettings", "screen"));
+			string off = t.run("click GameEngine switchMusicOff", "click GameEngine switchSoundOff", "click GameEngine switchRecordingOff", "screen");
+			Assert.Contains("\"MUSIC OFF\", settingsSoundLabel \"SOUND OFF\", settingsRecordingLabel \"RECORDING OFF\"", off);
+			Assert.Contains("music stopped", off);
+			t.run("click GameEngine confirmSettings");
+			Assert.Equal(GameState.MAIN_MENU, t.state);
+
+			t.restart();
+			AudioSource music = t.engine.guiController.audio;
+			Assert.False(music.isPlaying);
+			Assert.Contains("\"MUSIC OFF\", settingsSoundLabel \"SOUND OFF\", settingsRecordingLabel \"RECORDING OFF\"",
+				t.run("click GameEngine showSettings", "screen"));
+			t.run("click GameEngine switchMusicOn", "click GameEngine hideSettings");
+			Assert.True(music.isPlaying);
+			t.run("click GameEngine showShop", "click chopperCircle1 buyChopper");
+			Assert.False(t.engine.audio.isPlaying);
+
+			t.restart();
+			Assert.False(t.engine.guiController.audio.isPlaying);
+			Assert.Equal(0, Engine.errors);
+		}
+	}
+
+	[Fact]
+	public void purchasesFailUnpaidAndPayOnlyWhenTheStorePays()
+	{
+		using (TestHost t = new TestHost())
+		{
+			Assert.Contains("inAppsPanel: inAppsButtons, inAppsProduct1Label \"100 COINS $100\", inAppsProduct2Label \"300 COINS $300\", inAppsProduct3Label \"1000 COINS $1000\"",
+				t.run("wait 0.6", "click GameEngine getMoreMoney", "screen"));
+			foreach (string product in new[] { "product1", "product2", "product3" })
+			{
+				Assert.Contains("inAppsProgressLabel \"OPERATION FAILED, PLEASE, TRY LATER\"", t.run("click GameEngine " + product, "screen"));
+			}
+			Assert.Contains("mainMenuRemoveAdsLabel \"TRY AGAIN LATER...\"", t.run("click GameEngine removeAds", "screen"));
+			Assert.Contains("mainMenuRemoveAdsLabel \"NO PRODUCTS FOUND\"", t.run("click GameEngine restoreTransactions", "screen"));
+			Assert.DoesNotContain("inAppsPanel", t.run("click GameEngine backFromInApps", "screen"));
+			Assert.Equal(0, manager.getCurrentMoney());
+			Assert.True(manager.adsActive);
+
+			GoogleIAB.testPays = true;
+			try
+			{
+				t.run("click GameEngine product2", "wait 1");
+				Assert.Equal(300, manager.getCurrentMoney());
+				Assert.Contains("mainMenuRemoveAdsLabel \"ADS REMOVED!\"", t.run("click GameEngine removeAds", "screen"));
+			}
+			finally
+			{
+				GoogleIAB.testPays = false;
+			}
+			t.restart();
+			t.run("wait 0.6");
+			Assert.False(manager.adsActive);
+			Assert.False(t.engine.guiController.mainMenuRemoveAds.activeSelf);
+			t.run(toLevel1);
+			Assert.DoesNotContain(interstitial, crash(t));
+			Assert.Equal(GameState.LOST, t.state);
+			Assert.Equal(0, Engine.errors);
+		}
+	}
+
+	[Fact]
+	public void deathsShowInterstitialsAndTheCrossPromoCountsDown()
+	{
+		using (TestHost t = new TestHost())
+		{
+			Assert.Equal(3, (int)Host.get(t.engine, "needShow"));
+			Assert.DoesNotContain("adPanel", t.run("click GameEngine skipAd", "screen"));
+			Assert.Equal(2, (int)Host.get(t.engine, "needShow"));
+			t.run(toLevel1);
+			int[] shown = new int[4];
+			for (int i = 0; i < 4; i++)
+			{
+				shown[i] = count(crash(t), interstitial);
+				Assert.Equal(GameState.LOST, t.state);
+				t.run("press Space", "release Space", "wait 1");
+			}
+			// Each death shows the delayed interstitial; the 4th also the counted one.
+			Assert.Equal(new[] { 1, 1, 1, 2 }, shown);
+
+			t.restart();
+			Assert.Equal(2, (int)Host.get(t.engine, "needShow"));
+			Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.example.soccerhit", t.run("click GameEngine showSoccer"));
+			Assert.False(t.engine.adPanel.gameObject.activeSelf);
+			Assert.Equal(0, (int)Host.get(t.engine, "needShow"));
+			Assert.Equal(0, Engine.errors);
+		}
+	}
+
+	[Fact]
+	public void recordsAndBoardsGoToGooglePlayGames()
+	{
+		using (TestHost t = new TestHost())
+		{
+			Assert.DoesNotContain("Signed in", t.run("wait 1.9"));
+			Assert.Contains("Leaderboards signed in: True", t.run("wait 0.2"));
+			t.run(toLevel1);
+			Assert.Matches("ReportScore board_l1 \\d+", win(t));
+			Assert.Contains("ShowLeaderboardUI board_l1", t.run("click GameEngine showCurrentLeaderboard"));
+			Assert.Contains("ShowLeaderboardUI board_endless", t.run("click GameEngine showEndlessLeaderboard"));
+			Assert.Contains("ShowAchievementsUI", t.run("click GameEngine showAchievements"));
+			t.run("press Escape", "release Escape", "wait 1");
+			t.run(toLevel1);
+			Assert.DoesNotContain("ReportScore", win(t));
+			Assert.Equal(GameState.WIN, t.state);
+			Assert.Equal(0, Engine.errors);
+		}
+	}
+
+	[Fact]
+	public void sharingCarriesTheResultAndRatingStopsTheOffer()
+	{
+		using (TestHost t = new TestHost())
+		{
+			t.run(toLevel1);
+			win(t);
+			Assert.Contains("OpenURL: https://twitter.com/intent/tweet?text=I%20finished%20level%201%21", t.run("click GameEngine shareLastRecording"));
+			t.run("press Escape", "release Escape", "wait 1");
+			GameObject rate = t.engine.guiController.mainMenuRate;
+			Assert.True(rate.activeSelf);
+			Assert.Contains("OpenURL: " + GameEngine.rateUrl, t.run("click GameEngine rateGame"));
+			Assert.False(rate.activeSelf);
+
+			t.run("click GameEngine playEndless", "wait 1", "press RightArrow", "wait 1", "release RightArrow", "wait 4");
+			if (t.state != GameState.LOST) crash(t);
+			int points = ((ChopperLevel)Host.get(t.engine, "currentLevel")).getCurrentPoints();
+			Assert.Contains("I%20scored%20" + points + "%20in%20endless%20mode", t.run("wait 1", "click GameEngine shareLastRecording"));
+			t.run("press Escape", "release Escape", "wait 1", "click GameEngine handleMainMenuTap", "wait 1", "press Escape", "release Escape", "wait 1");
+			Assert.Equal(4, (int)Host.get(t.engine, "mainMenuShown"));
+			Assert.False(rate.activeSelf);
+			Assert.Equal(0, Engine.errors);
+		}
+	}
+
+	[Fact]
+	public void everyplayOpensAndEscapeOnTheMenuQuits()
+	{
+		using (TestHost t = new TestHost())
+		{
+			Assert.Contains("Everyplay: community", t.run("click GameEngine openEveryplay"));
+			Assert.False(t.host.run("press Escape"));
+			Assert.True(Engine.quitRequested);
+		}
+	}
+
+	[Theory]
+	[InlineData("0 100 300 1000", "100 COINS $100|300 COINS $300|1000 COINS $1000")]
+	[InlineData("100 0 300", "100 COINS $100|300 COINS $300|")]
+	public void theInAppPricesLeaveTheRemoveAdsProductOut(string values, string labels)
+	{
+		using (TestHost t = new TestHost())
+		{
+			manager.products = values.Split(' ').Select(v => new ProductToBuy { id = "p" + v, value = int.Parse(v), label = v + " COINS" }).ToList();
+			t.run("wait 0.6");
+			GUIController g = t.engine.guiController;
+			Assert.Equal(labels, string.Join("|", g.inAppsProduct1Label.Text, g.inAppsProduct2Label.Text, g.inAppsProduct3Label.Text));
+		}
+	}
+
+	[Theory]
+	[InlineData(0, true, 0)]
+	[InlineData(3, true, 1)]
+	[InlineData(6, true, 0)]
+	[InlineData(7, true, 1)]
+	[InlineData(3, false, 0)]
+	public void everyFourthDeathShowsAnInterstitialWhileAdsAreOn(int deathsBefore, bool adsOn, int shown)
+	{
+		using (TestHost t = atLevel(0))
+		{
+			if (!adsOn) manager.removeAds();
+			GameEngine.adsCounter = deathsBefore;
+			Assert.Equal(shown, count(during(t, () => t.engine.handlePlayerDied(t.engine.currentChopper)), interstitial));
+			Assert.Equal(deathsBefore + 1, GameEngine.adsCounter);
+		}
+	}
+
+	[Theory]
+	[InlineData(1, 0)]
+	[InlineData(2, 1)]
+	[InlineData(3, 0)]
+	[InlineData(4, 1)]
+	[InlineData(6, 1)]
+	public void winningLevel3AndEveryOddLevelAfterShowsAnInterstitial(int index, int shown)
+	{
+		using (TestHost t = atLevel(index))
+		{
+			Assert.Equal(shown, count(during(t, () => t.engine.handleGameFinished()), interstitial));
+		}
+	}
+
+	[Theory]
+	[InlineData(8, false, null)]
+	[InlineData(9, false, "ach_levels10")]
+	[InlineData(19, false, "ach_levels20")]
+	[InlineData(39, false, "ach_levels40")]
+	[InlineData(51, false, "ach_levels52")]
+	[InlineData(2, true, "ach_all_3_stars")]
+	public void aNewRecordReportsTheLevelAchievements(int index, bool allThreeStars, string achievement)
+	{
+		using (TestHost t = atLevel(index))
+		{
+			for (int i = 0; allThreeStars && i < manager.levels.Length; i++)
+			{
+				manager.setCurrentLevel(i, LevelType.NORMAL);
+				manager.setCurrentLevelCompleted(3);
+			}
+			manager.setCurrentLevel(index, LevelType.NORMAL);
+			string reported = during(t, () => t.engine.handleGameFinished());
+			Assert.Equal(achievement == null ? 0 : 1, count(reported, "ReportProgress"));
+			if (achievement != null) Assert.Contains("ReportProgress " + achievement + " 100", reported);
+			Assert.Equal(0, Engine.errors);
+		}
+	}
+}
