@@ -165,8 +165,8 @@ public class Host {
 
 	/// <summary>
 	/// The state and money, each shown panel (not inside another) with its shown labels that have a
-	/// text (`name "text"`, or just the name when that is the text), the menu or map chopper, the music and the last GameEngine clip, and
-	/// every Chopper (" ghost" when the online opponent moves it).
+	/// text (`name "text"`, or just the name when that is the text), the menu or map chopper, the music
+	/// and the last GameEngine clip, and every Chopper (" ghost" when the online opponent moves it).
 	/// </summary>
 	void screen() {
 		w.WriteLine(string.Format(inv, "[{0:F2}] {1}, money ${2}", Time.time, state, GameManager.getGameManager().getCurrentMoney()));

@@ -34,9 +34,8 @@ public class EndlessTests
 	{
 		using (TestHost t = new TestHost())
 		{
-			string title = t.run("click GameEngine playEndless", "wait 1", "screen");
-			Assert.Contains("levelTitleLabel \"ENDLESS\", levelTitleStarsLabel \"STARS 0/3\"", title);
-			EndlessChopperLevel level = (EndlessChopperLevel)Host.get(t.engine, "currentLevel");
+			EndlessChopperLevel level = start(t);
+			Assert.Contains("levelTitleLabel \"ENDLESS\", levelTitleStarsLabel \"STARS 0/3\"", t.run("screen"));
 			Assert.Equal(4, mountains(level).Count);
 			float water = level.water.transform.position.y;
 			Assert.Equal(0f, t.engine.cameraMoving.transform.position.y);
@@ -88,12 +87,12 @@ public class EndlessTests
 
 	[Theory]
 	[InlineData(1, 1f, 0.5f)]
-	[InlineData(2, 1.05f, 0.56f)]
-	[InlineData(7, 1.31457f, 0.87457f)]
-	[InlineData(20, 1.57183f, 1.20683f)]
+	[InlineData(2, 1f, 0.51f)]
+	[InlineData(7, 1.27628f, 0.83628f)]
+	[InlineData(20, 1.57104f, 1.21104f)]
 	public void eachPointSetsTheChopperCameraAndWaterSpeedsOfItsStage(int points, float chopper, float camera)
 	{
-		// The chopper keeps its speed on the first point, then gains x1.05 a point, x1.03 once the
+		// The chopper keeps its speed on the first two points, then gains x1.05 a point, x1.03 once the
 		// camera passed 0.8 (6th point), x1.01 past 1, x1.0005 past 1.2; the camera and the water go at
 		// the chopper's speed less a gap from 0.5 shrinking by 0.01, 0.0075, 0.005, 0.003 by stage.
 		using (TestHost t = new TestHost())
