@@ -7,7 +7,7 @@ using UnityEngine;
 /// (-3.9, -3.65), a fuel can (-1, -0.8), a flag (1.4, 0.9), the destination pad (5, -3), a rock (-3, 2.5)
 /// and a windmill whose blades turn the other way at the first rescue, its gondola kept upright.
 /// 2 "HARBOUR" (StarsLevel, 2 victims): victims at (-3.1, 0.8) and (-5, 2.7), the destination pad sliding
-/// between x 1 and 3 (its depth held), birds crossing at y 4.5, a pump with its rod, a gate that opens and
+/// between x 0.5 and 2.5 (its depth held), birds crossing at y 4.5, a pump with its rod, a gate that opens and
 /// closes, a steam vent, clouds that follow the camera by half, a hovering patrol chopper.
 /// 3 "MOUNTAIN RESCUE" (EndlessChopperLevel, 3 victims): from the pad (-1.5, -3) mountains at x 2, -2, 2 (y
 /// -0.75, 2.4, 5.55, each victim 0.9 above), then the one carrying the destination pad (-2, 9.1); the camera
@@ -26,7 +26,7 @@ public static class ChapterLevels {
 		l.initialLanding = Parts.landing(t, -6.5f, -3);
 		l.destLanding = Parts.landing(t, 5, -3);
 		l.landings = new Landing[] { l.initialLanding, l.destLanding };
-		Parts.risingWater(l, -4.5f).currentDestSpeed = 0.1f;
+		Parts.risingWater(l, -4.5f).currentDestSpeed = 0.08f;
 		Parts.victim(t, -3.9f, -3.65f);
 		victim<Fuel>(t, -1, -0.8f);
 		Flag flag = victim<Flag>(t, 1.4f, 0.9f);
@@ -47,11 +47,11 @@ public static class ChapterLevels {
 		Transform t = l.transform;
 		l.maxFollowHeight = 3;
 		l.initialLanding = Parts.landing(t, -6.5f, -3);
-		l.destLanding = Parts.landing(t, 1, -3);
+		l.destLanding = Parts.landing(t, 0.5f, -3);
 		l.landings = new Landing[] { l.initialLanding, l.destLanding };
 		PathMovingObject slide = l.destLanding.gameObject.AddComponent<PathMovingObject>();
-		slide.path = new Transform[] { Build.obj("slideLeft", t, 1, -3).transform, Build.obj("slideRight", t, 3, -3).transform };
-		slide.path[1].position = new Vector3(3, -3, 2);
+		slide.path = new Transform[] { Build.obj("slideLeft", t, 0.5f, -3).transform, Build.obj("slideRight", t, 2.5f, -3).transform };
+		slide.path[1].position = new Vector3(2.5f, -3, 2);
 		slide.speed = 0.5f;
 		l.destLanding.gameObject.AddComponent<ConstantLocalZ>();
 		Parts.water(t, -4.5f);
