@@ -74,7 +74,7 @@ public static class Parts {
 
 	public static void begin() {
 		explosion = Build.prefab(Build.add<Expire>("explosion").gameObject);
-		victimPrefab = Build.prefab(victim(null, 0, 0).gameObject);
+		victimPrefab = Build.prefab(victim<Victim>(null, 0, 0).gameObject);
 	}
 
 	/// <summary>A level root holding T, with its music, title, key and leaderboard; victims is victimsToCollect.</summary>
@@ -97,9 +97,9 @@ public static class Parts {
 		return l;
 	}
 
-	/// <summary>A victim tagged "collectable" with a trigger box, its splash and an AudioSource.</summary>
-	public static Victim victim(Transform parent, float x, float y) {
-		Victim v = Build.add<Victim>("victim", parent, x, y);
+	/// <summary>A victim (or Flag, Fuel) tagged "collectable" with a trigger box, its splash and an AudioSource.</summary>
+	public static T victim<T>(Transform parent, float x, float y) where T : Victim {
+		T v = Build.add<T>(typeof(T).Name.ToLower(), parent, x, y);
 		v.gameObject.tag = "collectable";
 		Build.box(v.gameObject, 0.4f, 0.6f, true);
 		v.gameObject.AddComponent<AudioSource>();

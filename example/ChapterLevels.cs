@@ -27,9 +27,9 @@ public static class ChapterLevels {
 		l.destLanding = Parts.landing(t, 5, -3);
 		l.landings = new Landing[] { l.initialLanding, l.destLanding };
 		Parts.risingWater(l, -4.5f).currentDestSpeed = 0.08f;
-		Parts.victim(t, -3.9f, -3.65f);
-		victim<Fuel>(t, -1, -0.8f);
-		Flag flag = victim<Flag>(t, 1.4f, 0.9f);
+		Parts.victim<Victim>(t, -3.9f, -3.65f);
+		Parts.victim<Fuel>(t, -1, -0.8f);
+		Flag flag = Parts.victim<Flag>(t, 1.4f, 0.9f);
 		flag.flags = new PackedSprite[] { Build.add<PackedSprite>("flagRed", flag.transform), Build.add<PackedSprite>("flagBlue", flag.transform) };
 		Parts.obstacle(t, -3, 2.5f, 2, 1).name = "rock";
 		RotateRotor blades = Build.add<RotateRotor>("blades", Build.obj("windmill", t, 3.5f, 2.5f).transform);
@@ -55,8 +55,8 @@ public static class ChapterLevels {
 		slide.speed = 0.5f;
 		l.destLanding.gameObject.AddComponent<ConstantLocalZ>();
 		Parts.water(t, -4.5f);
-		Parts.victim(t, -3.1f, 0.8f);
-		Parts.victim(t, -5, 2.7f);
+		Parts.victim<Victim>(t, -3.1f, 0.8f);
+		Parts.victim<Victim>(t, -5, 2.7f);
 		DynamicSpawner birds = Build.add<DynamicSpawner>("birds", t);
 		birds.startPosition = Build.obj("birdsStart", t, -10, 4.5f).transform;
 		birds.destPosition = Build.obj("birdsEnd", t, 10, 4.5f).transform;
@@ -123,16 +123,5 @@ public static class ChapterLevels {
 			Build.obj("kite4", t, -1.5f, 4.5f).transform, Build.obj("kite5", t, 0, 3).transform };
 		Build.add<PlaceObject>("kiteLight", t).relativeTransform = kite.transform;
 		return Build.prefab(l.gameObject);
-	}
-
-	/// <summary>A victim of type T (Flag, Fuel) as Parts.victim makes one.</summary>
-	static T victim<T>(Transform parent, float x, float y) where T : Victim {
-		T v = Build.add<T>(typeof(T).Name.ToLower(), parent, x, y);
-		v.gameObject.tag = "collectable";
-		Build.box(v.gameObject, 0.4f, 0.6f, true);
-		v.gameObject.AddComponent<AudioSource>();
-		v.explosionPrefab = Parts.explosion;
-		Build.clips(v);
-		return v;
 	}
 }

@@ -14,11 +14,8 @@ using UnityEngine;
 /// Each input command runs one frame after it.
 /// </summary>
 public class Host {
-	/// <summary>Where `screen` and error lines go; null means Console.Out (Debug.Log always writes there).</summary>
-	public TextWriter output;
-
 	static readonly CultureInfo inv = CultureInfo.InvariantCulture;
-	TextWriter w { get { return output ?? Console.Out; } }
+	static TextWriter w { get { return Console.Out; } }
 
 	/// <summary>A fresh engine, prefs loaded from prefsPath (saved there by save()), the scene built, its first frame run.</summary>
 	public void start(string prefsPath) {

@@ -37,7 +37,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes {
 namespace CodeStage.AntiCheat.Detectors {
 	/// <summary>Keeps the callback; nothing here detects cheating, so it never fires by itself.</summary>
 	public static class ObscuredCheatingDetector {
-		static Action onDetected;
-		public static void StartDetection(Action callback) { onDetected = callback; }
+		public static void StartDetection(Action callback) { }
 	}
 }

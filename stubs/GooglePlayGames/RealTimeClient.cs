@@ -20,13 +20,13 @@ namespace GooglePlayGames.BasicApi.Multiplayer {
 	}
 
 	public class Invitation {
-		public Participant Inviter;
 	}
 
 	public delegate void InvitationReceivedDelegate(Invitation invitation, bool shouldAutoAccept);
 
 	public class RealTimeClient {
-		public static string localId = "p_local", localName = "You", opponentId = "p_opponent", opponentName = "Opponent";
+		public static string localId = "p_local", opponentId = "p_opponent";
+		internal const string localName = "You", opponentName = "Opponent";
 
 		RealTimeMultiplayerListener listener;
 		readonly List<Participant> connected = new List<Participant>();
@@ -79,7 +79,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer {
 		/// <summary>Host only: the opponent's invitation reaches the registered delegate.</summary>
 		public void invite() {
 			InvitationReceivedDelegate d = PlayGamesPlatform.Instance.invitationDelegate;
-			if (d != null) d(new Invitation { Inviter = opponent() }, false);
+			if (d != null) d(new Invitation(), false);
 		}
 
 		/// <summary>Host only: the opponent leaves the room.</summary>

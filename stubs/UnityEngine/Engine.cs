@@ -93,19 +93,12 @@ namespace UnityEngine {
 			}
 		}
 
-		/// <summary>Sends a message (e.g. OnApplicationFocus with true) to every enabled script of the scene.</summary>
-		public static void broadcast(string message, object arg = null) {
-			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour && ((MonoBehaviour)c).live && !c.destroyed) call(c, message, arg, arg != null);
-		}
-
 		public static void setKey(KeyCode key, bool down) { Input.set(Input.keys, key, down); }
 		/// <summary>Mouse button 0, 1 or 2.</summary>
 		public static void setMouseButton(int button, bool down) { Input.set(Input.buttons, button, down); }
 		public static void setMousePosition(Vector3 screenPoint) { Input.mousePosition = screenPoint; }
 		/// <summary>Adds or replaces a touch; after a frame Began/Moved become Stationary and Ended ones go.</summary>
 		public static void setTouch(int fingerId, Vector2 position, TouchPhase phase) { Input.setTouch(new Touch(fingerId, position, phase)); }
-		public static void setScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 		/// <summary>Loads PlayerPrefs from the file (if it exists); PlayerPrefs.Save() writes it.</summary>
 		public static void loadPrefs(string path) { PlayerPrefs.load(path); }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): GameObject, its components, activation and SendMessage.
+// Stand-in for the Unity engine (UnityEngine): GameObject, its components, activation.
 using System;
 using System.Collections.Generic;
 
@@ -8,7 +8,6 @@ namespace UnityEngine {
 		internal bool self = true, prefab;
 		Transform t;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) {
 			this.name = name;
 			Engine.objects.Add(this);
@@ -69,16 +68,6 @@ namespace UnityEngine {
 			foreach (GameObject g in Engine.objects)
 				if (!g.destroyed && g.name == name && g.activeInHierarchy && g.inScene) return g;
 			return null;
-		}
-
-		/// <summary>Calls the method on every MonoBehaviour of this active object, enabled or not.</summary>
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-			bool found = false;
-			if (activeInHierarchy)
-				foreach (Component c in comps.ToArray())
-					if (c is MonoBehaviour && !c.destroyed) found |= Engine.call(c, methodName, value, value != null);
-			if (!found && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 	}
 }

@@ -96,6 +96,4 @@ namespace UnityEngine {
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

@@ -17,14 +17,13 @@ namespace UnityEngine {
 		internal abstract bool box(out Vector2 min, out Vector2 max);
 	}
 
-	/// <summary>A box of size around offset, both scaled by the object's lossyScale.</summary>
+	/// <summary>A box of size around the object's position, scaled by its lossyScale.</summary>
 	public class BoxCollider2D : Collider2D {
 		public Vector2 size = new Vector2(1, 1);
-		public Vector2 offset;
 
 		internal override bool box(out Vector2 min, out Vector2 max) {
 			Vector3 s = transform.lossyScale;
-			Vector2 c = (Vector2)transform.position + new Vector2(offset.x * s.x, offset.y * s.y);
+			Vector2 c = transform.position;
 			Vector2 h = new Vector2(Math.Abs(size.x * s.x) / 2, Math.Abs(size.y * s.y) / 2);
 			min = c - h; max = c + h;
 			return true;

@@ -55,7 +55,7 @@ namespace UnityEngine {
 
 	/// <summary>An orthographic camera looking down z, rotation ignored.</summary>
 	public class Camera : Behaviour {
-		public float orthographicSize = 5f;
+		const float orthographicSize = 5f;
 
 		/// <summary>The first enabled Camera on an active scene object.</summary>
 		public static Camera main {
