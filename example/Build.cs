@@ -1,32 +1,27 @@
-// The host's building kit: objects, colliders, labels, clips and the level pieces, in code with blank art.
+// The host's building kit: objects, colliders, labels, clips and the level pieces, with blank art.
 using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-/// <summary>
-/// Small helpers the scene and the level files build with (between Engine.beginScene and endScene).
-/// </summary>
+/// <summary>Helpers the scene and the level files build with.</summary>
 public static class Build {
 	/// <summary>A new object at local (x, y) under parent, or at world (x, y) without one.</summary>
 	public static GameObject obj(string name, Transform parent = null, float x = 0, float y = 0) {
 		GameObject g = new GameObject(name);
 		g.transform.parent = parent;
 		g.transform.localPosition = new Vector3(x, y, 0);
-		g.transform.localScale = new Vector3(1, 1, 1);
 		return g;
 	}
 
-	/// <summary>A new object holding a new T.</summary>
 	public static T add<T>(string name, Transform parent = null, float x = 0, float y = 0) where T : Component {
 		return obj(name, parent, x, y).AddComponent<T>();
 	}
 
-	public static BoxCollider2D box(GameObject g, float w, float h, bool trigger = false) {
+	public static void box(GameObject g, float w, float h, bool trigger = false) {
 		BoxCollider2D b = g.AddComponent<BoxCollider2D>();
 		b.size = new Vector2(w, h);
 		b.isTrigger = trigger;
-		return b;
 	}
 
 	public static SpriteText label(string name, Transform parent, string text) {
@@ -35,7 +30,7 @@ public static class Build {
 		return t;
 	}
 
-	/// <summary>Fills each null AudioClip field, and each empty AudioClip[] field with n clips, with blank clips named after the field.</summary>
+	/// <summary>Fills null AudioClip and empty AudioClip[] (n clips) fields with blank clips named after the field.</summary>
 	public static void clips(Component c, int n = 2) {
 		foreach (FieldInfo f in c.GetType().GetFields()) {
 			if (f.FieldType == typeof(AudioClip) && f.GetValue(c) == null) f.SetValue(c, clip(f.Name));
@@ -54,30 +49,22 @@ public static class Build {
 	public static GameObject prefab(GameObject root) { Engine.makePrefab(root); return root; }
 }
 
-/// <summary>Destroys its object some seconds after it starts (explosions and splashes).</summary>
+/// <summary>Destroys its object some seconds after it starts.</summary>
 public class Expire : MonoBehaviour {
 	public float seconds = 1f;
 	void Start() { Destroy(gameObject, seconds); }
 }
 
-/// <summary>
-/// Level pieces shared by ChapterLevels, EndlessLevel and RaceLevel. Scene.build calls begin() first,
-/// which makes the shared prefabs of this scene (explosion, victim).
-/// Sizes: a landing pad is 1.6 x 0.3 with the chopper's spawn point 0.4 above its centre; the
-/// chopper's box is 0.8 x 0.5; a victim's trigger is 0.4 x 0.6.
-/// </summary>
+/// <summary>Level pieces shared by the level files.</summary>
 public static class Parts {
-	/// <summary>Self-destroying blast (Chopper.explosionPrefab, Victim.explosionPrefab).</summary>
-	public static GameObject explosion;
-	/// <summary>A victim prefab for DynamicMountain.victimPrefabs.</summary>
-	public static GameObject victimPrefab;
+	public static GameObject explosion, victimPrefab;
 
+	/// <summary>Makes the shared prefabs; Scene.build calls it first.</summary>
 	public static void begin() {
 		explosion = Build.prefab(Build.add<Expire>("explosion").gameObject);
 		victimPrefab = Build.prefab(victim<Victim>(null, 0, 0).gameObject);
 	}
 
-	/// <summary>A level root holding T, with its music, title, key and leaderboard; victims is victimsToCollect.</summary>
 	public static T level<T>(string name, string title, string key, int victims) where T : ChopperLevel {
 		T l = Build.add<T>(name);
 		l.music = Build.clip(name + "Music");
@@ -88,7 +75,6 @@ public static class Parts {
 		return l;
 	}
 
-	/// <summary>A pad tagged "landing" with its spawn point; also the GameManager's landing prefab.</summary>
 	public static Landing landing(Transform parent, float x, float y) {
 		Landing l = Build.add<Landing>("landing", parent, x, y);
 		l.gameObject.tag = "landing";
@@ -97,7 +83,6 @@ public static class Parts {
 		return l;
 	}
 
-	/// <summary>A victim (or Flag, Fuel) tagged "collectable" with a trigger box, its splash and an AudioSource.</summary>
 	public static T victim<T>(Transform parent, float x, float y) where T : Victim {
 		T v = Build.add<T>(typeof(T).Name.ToLower(), parent, x, y);
 		v.gameObject.tag = "collectable";
@@ -108,7 +93,6 @@ public static class Parts {
 		return v;
 	}
 
-	/// <summary>A box on the obstacle layer (8).</summary>
 	public static GameObject obstacle(Transform parent, float x, float y, float w, float h) {
 		GameObject g = Build.obj("obstacle", parent, x, y);
 		g.layer = GameEngine.OBSTACLE_LAYER;
@@ -116,7 +100,7 @@ public static class Parts {
 		return g;
 	}
 
-	/// <summary>Still water on the water layer (12), 60 wide, its top at y.</summary>
+	/// <summary>Still water, its top at y.</summary>
 	public static GameObject water(Transform parent, float y) {
 		GameObject g = Build.obj("water", parent, 0, y - 1);
 		g.layer = GameEngine.WATER_LAYER;
@@ -124,11 +108,7 @@ public static class Parts {
 		return g;
 	}
 
-	/// <summary>
-	/// Rising water (layer 12, top at y) with a DeathArea trigger on its surface that sinks victims (a
-	/// Rigidbody2D on the water lets them meet), set as the level's water and deathArea; it tracks a
-	/// cameraBottomPoint at y - 1 that follows the camera.
-	/// </summary>
+	/// <summary>The level's rising water (top at y) with its DeathArea.</summary>
 	public static MovingWater risingWater(ChopperLevel level, float y) {
 		MovingWater w = water(level.transform, y).AddComponent<MovingWater>();
 		w.gameObject.AddComponent<Rigidbody2D>();
@@ -140,7 +120,7 @@ public static class Parts {
 		return w;
 	}
 
-	/// <summary>A point at (0, y) that moves with the camera (a MovingInsideCameraObject added to movingCameraObjects).</summary>
+	/// <summary>A point at (0, y) that moves with the camera.</summary>
 	public static Transform followCamera(ChopperLevel level, string name, float y) {
 		MovingInsideCameraObject m = Build.add<MovingInsideCameraObject>(name, level.transform, 0, y);
 		m.moveFactor = 1;
@@ -148,22 +128,17 @@ public static class Parts {
 		return m.transform;
 	}
 
-	/// <summary>
-	/// A DynamicMountain prefab (or T) of width w: a platform obstacle with its bottom, base and victim
-	/// points and one victim location on top.
-	/// </summary>
-	public static T mountain<T>(string name, float w) where T : DynamicMountain {
+	/// <summary>A mountain prefab: a ledge of width w, 0.5 high, centred at x, with one victim location on top.</summary>
+	public static T mountain<T>(string name, float w, float x = 0) where T : DynamicMountain {
 		T m = Build.add<T>(name);
-		obstacle(m.transform, 0, 0, w, 0.5f);
-		m.bottomPoint = Build.obj("bottom", m.transform, 0, -0.25f).transform;
-		m.basePoint = Build.obj("base", m.transform, 0, -0.25f).transform;
+		obstacle(m.transform, x, 0, w, 0.5f);
+		m.bottomPoint = m.basePoint = Build.obj("bottom", m.transform, 0, -0.25f).transform;
 		m.victimSpawnPoint = Build.obj("victimSpawn", m.transform, 0, 0.55f).transform;
 		m.victimLocations = new Transform[] { m.victimSpawnPoint };
 		m.victimPrefabs = new GameObject[] { victimPrefab };
 		return Build.prefab(m);
 	}
 
-	/// <summary>A MountainSpawner with its left and right x.</summary>
 	public static MountainSpawner spawner(Transform parent, string name, float left, float right) {
 		MountainSpawner s = Build.add<MountainSpawner>(name, parent);
 		s.leftLoc = Build.obj("left", s.transform, left).transform;

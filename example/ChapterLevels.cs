@@ -2,16 +2,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The three chapter levels, between them every level part a chapter needs (`show NAME` prints a part).
-/// 1 "EASY TAKE OFF" (StarsLevel, 3 victims): start pad (-6.5, -3), a victim low over the rising water
-/// (-3.9, -3.65), a fuel can (-1, -0.8), a flag (1.4, 0.9), the destination pad (5, -3), a rock (-3, 2.5)
-/// and a windmill whose blades turn the other way at the first rescue, its gondola kept upright.
-/// 2 "HARBOUR" (StarsLevel, 2 victims): victims at (-3.1, 0.8) and (-5, 2.7), the destination pad sliding
-/// between x 0.5 and 2.5 (its depth held), birds crossing at y 4.5, a pump with its rod, a gate that opens and
-/// closes, a steam vent, clouds that follow the camera by half, a hovering patrol chopper.
-/// 3 "MOUNTAIN RESCUE" (EndlessChopperLevel, 3 victims): from the pad (-1.5, -3) mountains at x 2, -2, 2 (y
-/// -0.75, 2.4, 5.55, each victim 0.9 above), then the one carrying the destination pad (-2, 9.1); the camera
-/// and the water climb; a kite flies a curve, its light placed on it.
+/// The chapter levels, between them every level part a chapter needs: 1 "EASY TAKE OFF" and 2 "HARBOUR"
+/// (StarsLevel), 3 "MOUNTAIN RESCUE" (EndlessChopperLevel whose last mountain holds the destination pad).
 /// </summary>
 public static class ChapterLevels {
 	public static GameObject[] build() {

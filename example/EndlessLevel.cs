@@ -2,12 +2,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The endless level: an EndlessChopperLevel (victimsToCollect -1) on a start pad at (0, -3), with ledges
-/// out of the left and right sides, a victim on each tip (tips x -3.5..-1.5 and 1.5..3.5); a RocketSpawner
-/// (prepared on mountain 6, 12...: the next two go to the borders, then the rocket flies up the middle);
-/// a PlaneSpecialEmiter (mountain 10, 15...: a lane of planes); rocks and clouds from two
-/// DecorationsGenerators; rising water with a DeathArea; mountains go back to the pool 8 below the camera.
-/// PoolLog on the pooled copies shows their recycling in the log.
+/// The endless level: ledges out of both sides with a victim on each tip, a RocketSpawner, a PlaneSpecialEmiter,
+/// rocks and clouds from two DecorationsGenerators, rising water; PoolLog shows the pool's recycling.
 /// </summary>
 public static class EndlessLevel {
 	public static GameObject build() {
@@ -19,14 +15,13 @@ public static class EndlessLevel {
 			Parts.spawner(l.transform, "leftSpawner", -3.5f, -1.5f), Parts.spawner(l.transform, "rightSpawner", 1.5f, 3.5f) };
 		DynamicMountain longLedge = ledge<DynamicMountain>("ledgeRightLong", 1, 5);
 		longLedge.minimalPointsToSpawn = 3;
-		// Its crate (the MovingObject) stays put: DynamicMovingObstacle.startItem has no caller.
+		// The crate stays put: nothing calls DynamicMovingObstacle.startItem.
 		DynamicMovingObstacle crane = ledge<DynamicMovingObstacle>("craneLeft", 0, 4);
 		crane.mobject = mover("crate", crane.transform, -3, 0.75f, 0.6f, 1, 0, true);
 		l.mountainsPrefabs = new DynamicMountain[] {
 			ledge<DynamicMountain>("ledgeLeft", 0, 3), ledge<DynamicMountain>("ledgeRight", 1, 3), crane, longLedge };
 		l.minYMargin = 1;
 		l.maxYMargin = 2;
-		// The first ledge's victim is met by a chopper flying right from the pad.
 		l.baseFirstSpawn = Build.obj("firstSpawn", l.transform, 0, -2.65f).transform;
 		l.removeMountainPosition = Parts.followCamera(l, "removeMountain", -8);
 		Parts.risingWater(l, -4.5f);
@@ -35,24 +30,16 @@ public static class EndlessLevel {
 		return Build.prefab(l.gameObject);
 	}
 
-	/// <summary>
-	/// A mountain prefab: a ledge of width w, 0.5 high, from its tip at the root out to the left (side 0)
-	/// or right (side 1) border, one victim location on the tip; only that side's spawner uses it.
-	/// </summary>
+	/// <summary>A mountain of width w from its tip at the root out to the left (side 0) or right (side 1) border.</summary>
 	static T ledge<T>(string name, int side, float w) where T : DynamicMountain {
-		T m = Build.add<T>(name);
+		T m = Parts.mountain<T>(name, w, side == 0 ? -w / 2 : w / 2);
 		m.gameObject.AddComponent<PoolLog>();
-		Parts.obstacle(m.transform, side == 0 ? -w / 2 : w / 2, 0, w, 0.5f);
-		m.bottomPoint = m.basePoint = Build.obj("bottom", m.transform, 0, -0.25f).transform;
-		m.victimSpawnPoint = Build.obj("victimSpawn", m.transform, 0, 0.55f).transform;
-		m.victimLocations = new Transform[] { m.victimSpawnPoint };
-		m.victimPrefabs = new GameObject[] { Parts.victimPrefab };
 		m.sideSupported = new bool[] { side == 0, side == 1 };
 		m.numberInList = 2;
-		return Build.prefab(m);
+		return m;
 	}
 
-	/// <summary>A SpriteMovingObject of w x h (solid: an obstacle box), under parent or else a prefab.</summary>
+	/// <summary>A SpriteMovingObject of w x h (solid: an obstacle), under parent or else a prefab.</summary>
 	static SpriteMovingObject mover(string name, Transform parent, float x, float y, float w, float h, float speed, bool solid) {
 		SpriteMovingObject o = Build.add<SpriteMovingObject>(name, parent, x, y);
 		o.model = Build.obj("model", o.transform).transform;
@@ -68,7 +55,6 @@ public static class EndlessLevel {
 		return parent == null ? Build.prefab(o) : o;
 	}
 
-	/// <summary>A DynamicSpawner under parent sending item from start to dest.</summary>
 	static DynamicSpawner spawner(string name, Transform parent, Transform start, Transform dest, Direction dir, GameObject item) {
 		DynamicSpawner s = Build.add<DynamicSpawner>(name, parent);
 		s.startPosition = start;
@@ -78,23 +64,18 @@ public static class EndlessLevel {
 		return s;
 	}
 
-	/// <summary>The rocket, up the middle from below the camera's view to above it.</summary>
+	/// <summary>The rocket, up the middle through the camera's view.</summary>
 	static RocketSpawner rocket(EndlessChopperLevel l) {
 		RocketSpawner r = Build.add<RocketSpawner>("rocketSpawner", l.transform);
 		r.rocketMountainsNumber = 6;
 		r.mountainsToBorderNumber = 4;
 		r.spawner = spawner("rockets", r.transform, Parts.followCamera(l, "rocketStart", -6), Parts.followCamera(l, "rocketEnd", 6),
 			Direction.UP, mover("rocket", null, 0, 0, 0.3f, 1.2f, 6, true).gameObject);
-		// Only emittObstacle fires it: no timed spawns.
 		r.spawner.continueSpawning = false;
 		return r;
 	}
 
-	/// <summary>
-	/// A DynamicPlaneSpawner prefab in the middle (x 0) with two lanes, planes flying right and flying left;
-	/// the active lane starts with one plane somewhere on its way and sends another every 4 to 6 s (sooner
-	/// with more points).
-	/// </summary>
+	/// <summary>A DynamicPlaneSpawner prefab with two lanes, items flying right and left.</summary>
 	static DynamicPlaneSpawner planeSpawner(string name, GameObject item, bool clouds) {
 		DynamicPlaneSpawner p = Build.add<DynamicPlaneSpawner>(name);
 		if (!clouds) p.gameObject.AddComponent<PoolLog>();
@@ -121,10 +102,7 @@ public static class EndlessLevel {
 		return e;
 	}
 
-	/// <summary>
-	/// Rocks (and, on the right, clouds) every 3 to 4.5 units up one side, between x1 and x2: four from 5
-	/// below the start, then one whenever the last is more than 3 below a point 6 above the camera.
-	/// </summary>
+	/// <summary>Rocks (and, on the right, clouds) up one side between x1 and x2.</summary>
 	static DecorationsGenerator decorations(EndlessChopperLevel l, string side, float x1, float x2) {
 		DecorationsGenerator g = Build.add<DecorationsGenerator>(side + "Decorations", l.transform);
 		g.leftLoc = Build.obj("left", g.transform, x1).transform;
@@ -143,7 +121,7 @@ public static class EndlessLevel {
 	}
 }
 
-/// <summary>Logs a pooled copy going back to the pool and coming out of it again, with its number.</summary>
+/// <summary>Logs a pooled copy going back to the pool and coming out again.</summary>
 public class PoolLog : MonoBehaviour {
 	static int copies;
 	int number;

@@ -7,17 +7,12 @@ using System.Reflection;
 using GooglePlayGames;
 using UnityEngine;
 
-/// <summary>
-/// Starts the game (scene, prefs, first frame) and runs commands, one a line:
-/// wait SECONDS, press KEY, release KEY, mousedown X Y, mouseup, gametel N down|up, click OBJECT METHOD,
-/// level N, receive HEX, invite, leave, screen, show NAME, quit. Blank lines and lines starting with # are skipped.
-/// Each input command runs one frame after it.
-/// </summary>
+/// <summary>Starts the game and runs the typed commands (see README).</summary>
 public class Host {
 	static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 	static TextWriter w { get { return Console.Out; } }
 
-	/// <summary>A fresh engine, prefs loaded from prefsPath (saved there by save()), the scene built, its first frame run.</summary>
+	/// <summary>A fresh engine, prefs loaded from prefsPath, the scene built, its first frame run.</summary>
 	public void start(string prefsPath) {
 		Engine.reset();
 		Gametel.Clear();
@@ -38,10 +33,9 @@ public class Host {
 
 	public GameEngine engine { get { return GameEngine.getInstance(); } }
 
-	/// <summary>GameEngine's currentState.</summary>
 	public GameState state { get { return (GameState)get(engine, "currentState"); } }
 
-	/// <summary>A field of o by name, public or not, from its class or a base.</summary>
+	/// <summary>A field of o by name, public or not.</summary>
 	public static object get(object o, string field) {
 		for (Type t = o.GetType(); t != null; t = t.BaseType) {
 			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -52,7 +46,7 @@ public class Host {
 
 	/// <summary>Runs one command line; false once the game ends (quit, or Application.Quit).</summary>
 	public bool run(string line) {
-		string[] a = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		string[] a = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 		if (a.Length > 0 && !a[0].StartsWith("#")) {
 			try {
 				if (!exec(a)) return false;
@@ -129,7 +123,7 @@ public class Host {
 
 	static float num(string s) { return float.Parse(s, NumberStyles.Float, inv); }
 
-	/// <summary>What a UI button does: the public method without arguments on the active object's scripts.</summary>
+	/// <summary>Calls the public method without arguments on the active object's scripts.</summary>
 	void click(string name, string method) {
 		GameObject g = GameObject.Find(name);
 		if (g == null) throw new ArgumentException("no active object " + name);
@@ -160,11 +154,7 @@ public class Host {
 		throw new ArgumentException("no level " + n + " on screen");
 	}
 
-	/// <summary>
-	/// The state and money, each shown panel (not inside another) with its shown labels that have a
-	/// text (`name "text"`, or just the name when that is the text), the menu or map chopper, the music
-	/// and the last GameEngine clip, and every Chopper (" ghost" when the online opponent moves it).
-	/// </summary>
+	/// <summary>Prints the state, money, top shown panels with their labels, menu chopper, music, last clip, choppers.</summary>
 	void screen() {
 		w.WriteLine(string.Format(inv, "[{0:F2}] {1}, money ${2}", Time.time, state, GameManager.getGameManager().getCurrentMoney()));
 		foreach (UIPanel p in UnityEngine.Object.FindObjectsOfType<UIPanel>().Where(p => top(p))) {
@@ -185,7 +175,6 @@ public class Host {
 
 	static string pos(Transform t) { return string.Format(inv, "({0:F2}, {1:F2})", t.position.x, t.position.y); }
 
-	/// <summary>Each shown object of that name: position, z rotation, scale, a sprite's tint and its hidden children.</summary>
 	void show(string name) {
 		Transform[] found = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name).ToArray();
 		if (found.Length == 0) w.WriteLine("  " + name + " not shown");

@@ -1,11 +1,7 @@
 // The console host's entry point: the game's start.
 using System;
 
-/// <summary>
-/// Loads the prefs file (first argument, default prefs.txt in the current folder), builds the scene and
-/// runs the commands read from standard input, one a line, until quit, the end of input or
-/// Application.Quit; then saves the prefs. Piped commands are echoed as "> command".
-/// </summary>
+/// <summary>Runs the game on the prefs file (first argument, default prefs.txt) and the commands on standard input; echoes piped ones.</summary>
 public static class Program {
 	public static void Main(string[] args) {
 		Host host = new Host();

@@ -2,12 +2,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The online race: an OnlineTwoPlayerMultiplayer with one target victim on a mountain in the middle,
-/// between the left and right pads (landings 0 and 1, where the host and the other player start),
-/// over the water (EndlessChopperLevel sets its speed on each point).
-/// TwoPlayerEndlessLevel spawns that mountain from the two spawners at the start; its predefined x
-/// puts it at the same distance from both pads. From the left pad: hold RightArrow 1.8 s, then fall
-/// onto the victim.
+/// The online race: one target victim on a mountain halfway between the two pads, where the players start.
+/// From the left pad: hold RightArrow 1.8 s, then fall onto the victim.
 /// </summary>
 public static class RaceLevel {
 	public static GameObject build() {

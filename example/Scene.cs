@@ -5,18 +5,14 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-/// <summary>
-/// Builds the game's scene between Engine.beginScene and endScene: GameManager with its prefabs, the
-/// GUI, the camera, GameEngine with its input handlers and multiplayer controller, the level map, the
-/// shop and the tutorials. Level prefabs come from ChapterLevels, EndlessLevel and RaceLevel.
-/// </summary>
+/// <summary>Builds the scene between Engine.beginScene and endScene.</summary>
 public static class Scene {
 	/// <summary>Chopper prices, by index in GameManager.choppers.</summary>
 	public static readonly int[] prices = { 0, 50, 150 };
 
 	public static void build() {
 		Parts.begin();
-		GameManager manager = gameManager();
+		gameManager();
 		GUIController gui = guiController();
 		GameObject cam = Build.obj("Main Camera");
 		cam.transform.position = new Vector3(0, 0, -10);
@@ -71,11 +67,7 @@ public static class Scene {
 		return new ProductToBuy { id = id, value = value, label = label };
 	}
 
-	/// <summary>
-	/// A chopper prefab: root with Chopper, Rigidbody2D and the engine's AudioSource; "model" with the
-	/// collider, a sprite and the rotors; the boost sound and the smoke.
-	/// </summary>
-	public static GameObject chopper(string name, int price, int lives, bool boost) {
+	static GameObject chopper(string name, int price, int lives, bool boost) {
 		Chopper c = Build.add<Chopper>(name);
 		c.price = price;
 		c.lives = lives;
@@ -96,10 +88,8 @@ public static class Scene {
 	}
 
 	/// <summary>
-	/// One object per public field, named after it: panels first under the GUI object, then each other
-	/// field under the panel whose name without "Panel" begins its name (the longest such). Non-panel
-	/// objects get a SpriteText with their name, so `screen` shows them while active; the GameObject
-	/// ones (buttons and signs) start hidden, the code shows them.
+	/// An object per public field, named after it, under the panel whose name (less "Panel") begins its name;
+	/// non-panels get a SpriteText of their name, GameObjects start hidden.
 	/// </summary>
 	static GUIController guiController() {
 		GUIController gui = Build.add<GUIController>("GUI");
@@ -146,12 +136,6 @@ public static class Scene {
 		return h;
 	}
 
-	/// <summary>
-	/// The level map on levelsPanel: "levelsMap" is scrolled and holds the two sides, the three level
-	/// positions and the flying MoveLocal with the bobbing MapChopper that carries the menu chopper.
-	/// Each button: SelectLevelButton, UIPanel, UIButton3D, label "level", stars "star" under "unlocked",
-	/// and "locked".
-	/// </summary>
 	static LevelsToSelect levelMap(UIPanel panel) {
 		LevelsToSelect map = panel.gameObject.AddComponent<LevelsToSelect>();
 		Transform t = map.scrolledObject = Build.obj("levelsMap", panel.transform).transform;
@@ -180,7 +164,6 @@ public static class Scene {
 		return map;
 	}
 
-	/// <summary>The shop on shopPanel: a ChopperCircle per chopper, "locked" shown while it is not owned.</summary>
 	static void shop(UIPanel panel) {
 		ShopPanel shop = panel.gameObject.AddComponent<ShopPanel>();
 		shop.scrolledObject = Build.obj("shopList", panel.transform).transform;

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// An ad service. networkIndex is its place in GameManager.networks; a network that has played a
-/// video calls videoCallback with it.
-/// </summary>
+/// <summary>An ad service; a network that played a video calls videoCallback with networkIndex.</summary>
 public abstract class AdvertisingNetwork : MonoBehaviour {
 
 	public int networkIndex;
@@ -24,8 +21,6 @@ public abstract class AdvertisingNetwork : MonoBehaviour {
 
 	public abstract bool hasVideo ();
 
-	/// <summary>
-	/// Returns the index of the network that shows the video.
-	/// </summary>
+	/// <summary>Returns networkIndex.</summary>
 	public abstract int showVideo ();
 }

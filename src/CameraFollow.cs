@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// Moves the camera's y toward the followed point, kept between the start height and the level's
-/// max follow height.
-/// </summary>
+/// <summary>Moves the camera's y toward the followed point, between its start height and a max.</summary>
 public class CameraFollow : MonoBehaviour {
 
 	public float followSpeed = 5f;
@@ -16,9 +13,6 @@ public class CameraFollow : MonoBehaviour {
 		destY = defaultPos.y;
 	}
 
-	/// <summary>
-	/// Sets the point to follow; the camera moves toward it in Update while enabled.
-	/// </summary>
 	public void follow (Vector3 target, float maxHeight){
 		destY = Mathf.Clamp (target.y, defaultPos.y, maxHeight);
 	}

@@ -1,14 +1,8 @@
 using UnityEngine;
 
-/// <summary>
-/// Rises steadily once started, easing its speed toward the set one, and eases up toward the
-/// tracked transform while that is above it. MovingWater overrides handleMove.
-/// </summary>
+/// <summary>Rises at an eased speed once started, and eases up toward the tracked transform above it.</summary>
 public class CameraMoving : MonoBehaviour {
 
-	/// <summary>
-	/// The speed at start; setSpeed changes it and resetCamera restores it.
-	/// </summary>
 	public float currentDestSpeed = 1f;
 	public float speedChangeSpeed = 1f;
 	public float followSpeed = 1f;
@@ -37,9 +31,6 @@ public class CameraMoving : MonoBehaviour {
 		moving = false;
 	}
 
-	/// <summary>
-	/// Back to the start position and speed, stopped.
-	/// </summary>
 	public void resetCamera (){
 		stop ();
 		transform.position = initialPos;

@@ -2,11 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Reflection;
 
-/// <summary>
-/// Holds the EZGUI panels and labels the scene sets; one main panel is current at a time, while
-/// the HUD, the title, the black fade and the shop, settings and in-app popups show over it. The
-/// music plays on the AudioSource of this object. Labels carry the values the player reads.
-/// </summary>
+/// <summary>The scene's panels and labels: one current panel, with popups and the HUD over it.</summary>
 public class GUIController : MonoBehaviour {
 
 	public UIPanel mainMenuPanel;
@@ -19,9 +15,6 @@ public class GUIController : MonoBehaviour {
 	public SpriteText mainMenuRemoveAdsLabel;
 	public SpriteText mainMenuMoneyLabel;
 
-	/// <summary>
-	/// The level map; its object also holds the LevelsToSelect.
-	/// </summary>
 	public UIPanel levelsPanel;
 	public SpriteText levelsBestLabel;
 	public UIPanel selectModePanel;
@@ -31,9 +24,6 @@ public class GUIController : MonoBehaviour {
 	public SpriteText settingsSoundLabel;
 	public SpriteText settingsRecordingLabel;
 
-	/// <summary>
-	/// The shop; its object also holds the ShopPanel.
-	/// </summary>
 	public UIPanel shopPanel;
 	public SpriteText shopMoneyLabel;
 
@@ -47,9 +37,7 @@ public class GUIController : MonoBehaviour {
 
 	public UIPanel blackPanel;
 
-	/// <summary>
-	/// The in-game HUD: time, points, the opponent's points, the arrows hint and the race's back button.
-	/// </summary>
+	/// <summary>The in-game HUD.</summary>
 	public UIPanel resultsPanel;
 	public SpriteText resultsTimeLabel;
 	public SpriteText resultsPointsLabel;
@@ -89,22 +77,14 @@ public class GUIController : MonoBehaviour {
 	public SpriteText endMultiplayerTimeLabel;
 	public SpriteText endMultiplayerBestLabel;
 
-	/// <summary>
-	/// Sign-in and connection state, with the race choices (quick race, find opponent, inbox).
-	/// </summary>
 	public UIPanel multiplayerPanel;
 	public SpriteText multiplayerLabel;
 	public GameObject multiplayerButtons;
 
-	/// <summary>
-	/// Asks whether to race the opponent who joined the room.
-	/// </summary>
+	/// <summary>Asks whether to race the opponent who joined.</summary>
 	public UIPanel questionPanel;
 	public SpriteText questionLabel;
 
-	/// <summary>
-	/// Waiting for the opponent's confirmation, or their refusal.
-	/// </summary>
 	public UIPanel infoPanel;
 	public SpriteText infoLabel;
 
@@ -121,9 +101,7 @@ public class GUIController : MonoBehaviour {
 	protected int moneyToken;
 	protected int shownMoney;
 
-	/// <summary>
-	/// Starts with every panel but the current one hidden, whichever Start runs first.
-	/// </summary>
+	/// <summary>Hides every panel but the current one.</summary>
 	void Start() {
 		foreach (FieldInfo f in GetType().GetFields()) {
 			UIPanel p = f.GetValue(this) as UIPanel;
@@ -133,9 +111,7 @@ public class GUIController : MonoBehaviour {
 		}
 	}
 
-	/// <summary>
-	/// Panels with a ScrolledArea (map, shop) show through it, so it scrolls while shown.
-	/// </summary>
+	/// <summary>Panels with a ScrolledArea show through it.</summary>
 	protected void bringIn(UIPanel p) {
 		ScrolledArea area = p.GetComponent<ScrolledArea>();
 		if (area != null) {
@@ -156,9 +132,6 @@ public class GUIController : MonoBehaviour {
 		}
 	}
 
-	/// <summary>
-	/// Makes p the current panel, dismissing the one before.
-	/// </summary>
 	protected void showPanel(UIPanel p) {
 		if (currentPanel != p) {
 			hideCurrentPanel();
@@ -182,9 +155,6 @@ public class GUIController : MonoBehaviour {
 		savedPanel = currentPanel;
 	}
 
-	/// <summary>
-	/// Brings back the panel saveCurrentPanel kept.
-	/// </summary>
 	public void backupPrevPanel() {
 		if (savedPanel != null) {
 			showPanel(savedPanel);
@@ -200,8 +170,6 @@ public class GUIController : MonoBehaviour {
 		label.Text = text;
 		label.gameObject.SetActive(show);
 	}
-
-	// Menus
 
 	public void showMainMenu() {
 		showPanel(mainMenuPanel);
@@ -271,9 +239,6 @@ public class GUIController : MonoBehaviour {
 		dismiss(inAppsPanel);
 	}
 
-	/// <summary>
-	/// Covers the screen for the given seconds while the scene changes under it.
-	/// </summary>
 	public void showAndHideBlack(float seconds) {
 		blackPanel.BringIn();
 		StartCoroutine(scheduledHideBlack(seconds));
@@ -284,15 +249,11 @@ public class GUIController : MonoBehaviour {
 		blackPanel.Dismiss();
 	}
 
-	/// <summary>
-	/// Nothing to place: the host's screen keeps one size, so the panels stay where the scene put them.
-	/// </summary>
+	/// <summary>Nothing to place: the host's screen keeps one size.</summary>
 	public void updateScreenPlacements() {
 	}
 
-	/// <summary>
-	/// Sets every money label; animate counts up (or down) from the shown amount over half a second.
-	/// </summary>
+	/// <summary>Sets every money label; animate counts to it over half a second.</summary>
 	public void showTotalMoney(int money, bool animate) {
 		moneyToken++;
 		if (animate) {
@@ -318,11 +279,6 @@ public class GUIController : MonoBehaviour {
 		mainMenuMoneyLabel.Text = shopMoneyLabel.Text = inAppsMoneyLabel.Text = "$" + money;
 	}
 
-	// Purchases
-
-	/// <summary>
-	/// The product buttons show once the store is ready; the remove-ads button also needs ads on.
-	/// </summary>
 	public void showInAppsButtons(bool available, bool adsActive) {
 		inAppsButtons.SetActive(available);
 		mainMenuRemoveAds.SetActive(available && adsActive);
@@ -334,7 +290,7 @@ public class GUIController : MonoBehaviour {
 	}
 
 	public void showProductPrices(string[] prices, string[] labels) {
-		SpriteText[] products = new SpriteText[] { inAppsProduct1Label, inAppsProduct2Label, inAppsProduct3Label };
+		SpriteText[] products = { inAppsProduct1Label, inAppsProduct2Label, inAppsProduct3Label };
 		for (int i = 0; i < products.Length && i < prices.Length; i++) {
 			products[i].Text = labels[i] + " " + prices[i];
 		}
@@ -352,8 +308,6 @@ public class GUIController : MonoBehaviour {
 		yield return new WaitForSeconds(seconds);
 		showInAppsProgress(show, message);
 	}
-
-	// In game
 
 	public void showResults(bool points, bool time, bool multiplayer) {
 		resultsPointsLabel.gameObject.SetActive(points);
@@ -379,9 +333,6 @@ public class GUIController : MonoBehaviour {
 		resultsBackFromMultiplayer.SetActive(false);
 	}
 
-	/// <summary>
-	/// Shows the time as seconds and hundredths, e.g. "12.34".
-	/// </summary>
 	public void setTimeLabel(string seconds, string hundredths) {
 		resultsTimeLabel.Text = seconds + "." + hundredths;
 	}
@@ -394,9 +345,7 @@ public class GUIController : MonoBehaviour {
 		resultsOpponentLabel.Text = "OPPONENT " + points;
 	}
 
-	/// <summary>
-	/// Shows the title and hint for the given seconds; the stars show with the icon only.
-	/// </summary>
+	/// <summary>Shows the title for the given seconds; the stars only with the icon.</summary>
 	public void showLevelTitle(string title, float seconds, int stars, string hint, bool showIcon) {
 		levelTitleLabel.Text = title;
 		levelTitleHintLabel.Text = hint;
@@ -418,7 +367,7 @@ public class GUIController : MonoBehaviour {
 	}
 
 	public void showCountingPanel(string text) {
-		countingLabel.Text = text;
+		showCount(text);
 		showPanel(countingPanel);
 	}
 
@@ -450,10 +399,7 @@ public class GUIController : MonoBehaviour {
 		return boostTutorial.isShown();
 	}
 
-	/// <summary>
-	/// Puts the highlight at position under parent; hiding brings it back under this object, so a
-	/// destroyed level does not take it along.
-	/// </summary>
+	/// <summary>Hiding puts the highlight back under this object, out of the level.</summary>
 	public void showHiglight(Vector3 position, Transform parent, bool show) {
 		if (show) {
 			highlightPanel.transform.parent = parent;
@@ -466,11 +412,7 @@ public class GUIController : MonoBehaviour {
 		}
 	}
 
-	// Results
-
-	/// <summary>
-	/// The stars come in one by one, 0.3 seconds apart; showStarsImmediatelly ends that at once.
-	/// </summary>
+	/// <summary>The stars come in one by one, 0.3 seconds apart.</summary>
 	public void showLevelFinished(string time, string best, int stars, int money, int earned) {
 		levelFinishedTimeLabel.Text = "TIME " + time;
 		levelFinishedBestLabel.Text = "BEST " + best;
@@ -493,9 +435,6 @@ public class GUIController : MonoBehaviour {
 		levelFinishedStarsLabel.Text = starsText(finishedStars);
 	}
 
-	/// <summary>
-	/// The next-level button shows once this level is completed, the skip offer when proposed.
-	/// </summary>
 	public void showLostPanel(string bestTime, bool nextAvailable, bool offerSkip, string title) {
 		lostTitleLabel.Text = title;
 		lostBestLabel.Text = "BEST " + bestTime;
@@ -519,11 +458,7 @@ public class GUIController : MonoBehaviour {
 		showPanel(endMultiplayerPanel);
 	}
 
-	// Online
-
-	/// <summary>
-	/// Shows the multiplayer panel: while connecting with the message only, else with the race choices.
-	/// </summary>
+	/// <summary>While connecting, without the race choices.</summary>
 	public void showConnectingMultiplayerPanel(bool connecting) {
 		showMultiplayer(connecting ? "CONNECTING..." : "CHOOSE A RACE", !connecting);
 	}

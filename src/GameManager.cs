@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using GooglePlayGames;
 using UnityEngine;
 
-/// <summary>
-/// Holds the level, chopper and product prefabs the scene sets and keeps the player's progress
-/// (stars, times, money, choppers, settings) in PlayerPrefs. Ads, purchases, leaderboards and
-/// sharing go through it.
-/// </summary>
+/// <summary>The scene's prefabs and products; keeps the player's progress in PlayerPrefs.</summary>
 public class GameManager : MonoBehaviour {
 
 	public GameObject[] levels;
@@ -18,25 +14,19 @@ public class GameManager : MonoBehaviour {
 
 	public GameObject[] choppers;
 
-	/// <summary>
-	/// Race choppers: 0 for the local player, 1 for the opponent.
-	/// </summary>
+	/// <summary>Race choppers: 0 for the local player, 1 for the opponent.</summary>
 	public GameObject[] multiplayerChoppers;
 
 	public GameObject landing;
 
-	/// <summary>
-	/// Store products; index 0 is the remove-ads product (value 0).
-	/// </summary>
+	/// <summary>Index 0 is the remove-ads product (value 0).</summary>
 	public List<ProductToBuy> products = new List<ProductToBuy>();
 
 	public string inAppsKey;
 
 	public AdvertisingNetwork[] networks;
 
-	/// <summary>
-	/// Achievement ids in the order of AchievementId.
-	/// </summary>
+	/// <summary>In the order of AchievementId.</summary>
 	public string[] achievementIds;
 
 	public string shareUrl = "https://twitter.com/intent/tweet?text=";
@@ -127,9 +117,7 @@ public class GameManager : MonoBehaviour {
 		return levels[currentLevelIndex];
 	}
 
-	/// <summary>
-	/// Moves to the next chapter level; false on the last one.
-	/// </summary>
+	/// <summary>False on the last level.</summary>
 	public bool setNextChapter (){
 		if (currentLevelIndex >= levels.Length - 1) {
 			return false;
@@ -138,16 +126,12 @@ public class GameManager : MonoBehaviour {
 		return true;
 	}
 
-	/// <summary>
-	/// -1 until the level is completed; a skipped level has 0.
-	/// </summary>
+	/// <summary>-1 until the level is completed; a skipped level has 0.</summary>
 	public int getStarsForLevel (int index){
 		return PlayerPrefs.GetInt("stars" + index, -1);
 	}
 
-	/// <summary>
-	/// Keeps the higher star count for the current level and says whether it changed.
-	/// </summary>
+	/// <summary>Keeps the higher star count and says whether it changed.</summary>
 	public bool setCurrentLevelCompleted (int stars){
 		if (stars <= getStarsForLevel(currentLevelIndex)) {
 			return false;
@@ -156,9 +140,6 @@ public class GameManager : MonoBehaviour {
 		return true;
 	}
 
-	/// <summary>
-	/// The first level, and every level after a completed (or skipped) one, is unlocked.
-	/// </summary>
 	public bool isLevelUnlocked (int index, LevelType type, out int stars){
 		stars = getStarsForLevel(index);
 		return index == 0 || getStarsForLevel(index - 1) != -1;
@@ -177,9 +158,6 @@ public class GameManager : MonoBehaviour {
 		return PlayerPrefs.GetFloat("time" + key, -1f);
 	}
 
-	/// <summary>
-	/// Keeps the time only when it beats the best one.
-	/// </summary>
 	public void setBestTimeForKey (string key, float time){
 		float best = getBestTimeForKey(key);
 		if (best == -1f || time < best) {
@@ -191,9 +169,6 @@ public class GameManager : MonoBehaviour {
 		return PlayerPrefs.GetInt("bestResult", 0);
 	}
 
-	/// <summary>
-	/// Keeps the endless best result and reports it to the endless level's leaderboard.
-	/// </summary>
 	public void setBestResult (int result){
 		PlayerPrefs.SetInt("bestResult", result);
 		PlayGamesPlatform.Instance.ReportScore(result, getLeaderboardId(endlessLevel), null);
@@ -287,9 +262,6 @@ public class GameManager : MonoBehaviour {
 		PlayerPrefs.SetInt("rated", 1);
 	}
 
-	/// <summary>
-	/// Numbers the networks, hands them the video callback and caches their ads.
-	/// </summary>
 	public void initAds (ActionWithInt onVideo){
 		for (int i = 0; i < networks.Length; i++) {
 			AdvertisingNetwork network = networks[i];
@@ -308,10 +280,6 @@ public class GameManager : MonoBehaviour {
 		PlayerPrefs.SetInt("ads", 0);
 	}
 
-	/// <summary>
-	/// While ads are active, shows an interstitial through the first network that has one, then
-	/// caches the next.
-	/// </summary>
 	public void showInterstitialIfNeeded (){
 		if (!adsActive) {
 			return;
@@ -329,9 +297,7 @@ public class GameManager : MonoBehaviour {
 		return videoNetwork() != null;
 	}
 
-	/// <summary>
-	/// Returns the index of the network that shows the video, -1 when none has one.
-	/// </summary>
+	/// <summary>The index of the network that shows the video, -1 when none has one.</summary>
 	public int showVideo (){
 		AdvertisingNetwork network = videoNetwork();
 		return network == null ? -1 : network.showVideo();
@@ -374,9 +340,7 @@ public class GameManager : MonoBehaviour {
 		return products;
 	}
 
-	/// <summary>
-	/// Buys products[index]; success passes the product's value.
-	/// </summary>
+	/// <summary>Success passes the product's value.</summary>
 	public void purchaseProduct (int index, ActionWithInt onSuccess, Action onFailure){
 		if (!inApps) {
 			onFailure();
@@ -401,9 +365,7 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 
-	/// <summary>
-	/// Asks the store for the purchases made; the remove-ads product found is passed to restored.
-	/// </summary>
+	/// <summary>A remove-ads purchase found is passed to restored.</summary>
 	public void restoreTransactions (Action done, ActionWithInt restored, Action nothingToRestore, Action failed){
 		if (!inApps) {
 			failed();
@@ -416,20 +378,14 @@ public class GameManager : MonoBehaviour {
 	}
 
 	protected void inventoryReceived (List<GooglePurchase> purchases){
-		List<ProductToBuy> restored = new List<ProductToBuy>();
-		foreach (GooglePurchase purchase in purchases) {
-			ProductToBuy product = findProduct(purchase.productId);
-			if (product != null && product.value == 0) {
-				restored.Add(product);
-			}
-		}
+		List<GooglePurchase> restored = purchases.FindAll(p => products.Exists(q => q.id == p.productId && q.value == 0));
 		if (restored.Count == 0) {
 			onNothingToRestore();
 			return;
 		}
 		onRestoreDone();
-		foreach (ProductToBuy product in restored) {
-			onRestored(product.value);
+		foreach (GooglePurchase purchase in restored) {
+			onRestored(0);
 		}
 	}
 
@@ -441,9 +397,7 @@ public class GameManager : MonoBehaviour {
 		PlayGamesPlatform.Instance.Authenticate(success => Debug.Log("Leaderboards signed in: " + success), false);
 	}
 
-	/// <summary>
-	/// Reports the time, in milliseconds, to the current level's leaderboard.
-	/// </summary>
+	/// <summary>Reports the time in milliseconds.</summary>
 	public void sendCurrentTimeResult (float time){
 		PlayGamesPlatform.Instance.ReportScore((long)Math.Round(time * 1000.0), getLeaderboardId(getCurrentLevelPrefab()), null);
 	}

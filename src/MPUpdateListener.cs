@@ -1,6 +1,4 @@
-/// <summary>
-/// Receives what the multiplayer controller hears from the room and the opponent.
-/// </summary>
+/// <summary>Receives what the multiplayer controller hears from the room.</summary>
 public interface MPUpdateListener {
 	void UpdateReceived(string participantId, float posX, float posY, float speed, ChopperState state, int lastOpponentCollected);
 	void onConfirmationReceived();

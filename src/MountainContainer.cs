@@ -1,6 +1,4 @@
-/// <summary>
-/// Owns spawned mountains and is told when one is removed.
-/// </summary>
+/// <summary>Owns spawned mountains.</summary>
 public interface MountainContainer {
 	void handleMountainRemoved(DynamicMountain mountain);
 }

@@ -1,6 +1,4 @@
-/// <summary>
-/// Shows the ads GameEngine asks for through GameManager, so removed ads stay removed.
-/// </summary>
+/// <summary>Shows ads through GameManager, so removed ads stay removed.</summary>
 public class MyAdsManager {
 
 	protected static MyAdsManager instance;

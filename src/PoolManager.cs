@@ -1,23 +1,18 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-/// <summary>
-/// Keeps despawned copies per prefab and hands them out again instead of instantiating new ones.
-/// </summary>
+/// <summary>Keeps despawned copies per prefab and hands them out again.</summary>
 public static class PoolManager {
 
 	static Dictionary<GameObject, Stack<GameObject>> despawned = new Dictionary<GameObject, Stack<GameObject>>();
 	static Dictionary<GameObject, GameObject> prefabOf = new Dictionary<GameObject, GameObject>();
 
-	/// <summary>
-	/// Returns an active copy of prefab: a despawned one when there is one, else a new instance.
-	/// </summary>
+	/// <summary>Reuses a despawned copy not destroyed since, else instantiates one.</summary>
 	public static GameObject Spawn (GameObject prefab){
 		Stack<GameObject> pool;
 		if (despawned.TryGetValue (prefab, out pool)) {
 			while (pool.Count > 0) {
 				GameObject go = pool.Pop ();
-				// A copy destroyed with its former parent is dropped.
 				if (go != null) {
 					go.SetActive (true);
 					return go;
@@ -30,9 +25,7 @@ public static class PoolManager {
 		return copy;
 	}
 
-	/// <summary>
-	/// Deactivates go; a copy made by Spawn is kept for the next Spawn of its prefab.
-	/// </summary>
+	/// <summary>A copy made by Spawn is kept for the next Spawn of its prefab.</summary>
 	public static void Despawn (GameObject go){
 		go.SetActive (false);
 		GameObject prefab;

@@ -1,8 +1,6 @@
 using System;
 
-/// <summary>
-/// A store product: its store id, the money it buys (0 for the remove-ads product) and its label.
-/// </summary>
+/// <summary>A store product; value is the money it buys (0 for the remove-ads product).</summary>
 [Serializable]
 public class ProductToBuy {
 

@@ -1,12 +1,10 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// The progress rules the chapter jobs rest on, on a GameManager with three levels and two choppers.
-/// </summary>
+/// <summary>Issue 2: the progress rules the chapter jobs rest on.</summary>
 public class GameManagerTests
 {
-	protected GameManager manager;
+	GameManager manager;
 
 	public GameManagerTests()
 	{
@@ -18,7 +16,7 @@ public class GameManagerTests
 		Engine.endScene();
 	}
 
-	protected GameObject chopper(int price)
+	GameObject chopper(int price)
 	{
 		GameObject prefab = new GameObject("Chopper" + price);
 		prefab.AddComponent<Chopper>().price = price;
@@ -26,7 +24,7 @@ public class GameManagerTests
 		return prefab;
 	}
 
-	protected bool unlocked(int index)
+	bool unlocked(int index)
 	{
 		int stars;
 		return manager.isLevelUnlocked(index, LevelType.NORMAL, out stars);

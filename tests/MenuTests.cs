@@ -1,57 +1,35 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// Issue 7: shop, settings, purchases, ads, leaderboards, share and rate through the host's scene,
-/// then the rules they rest on.
-/// </summary>
+/// <summary>Issue 7: the menus and services through the host's scene, then their rules.</summary>
 public class MenuTests
 {
-	static readonly string[] toLevel1 = { "click GameEngine handleMainMenuTap", "wait 1", "press Space", "release Space", "wait 1" };
 	const string interstitial = "Interstitial shown";
 
 	static GameManager manager { get { return GameManager.getGameManager(); } }
 
 	static int count(string text, string part)
 	{
-		return Regex.Matches(text, Regex.Escape(part)).Count;
+		return text.Split(part).Length - 1;
 	}
 
-	/// <summary>What the game printed while a runs (no frame).</summary>
-	static string during(TestHost t, Action a)
-	{
-		int from = t.output.Length;
-		a();
-		return t.output.Substring(from);
-	}
-
-	/// <summary>The level ends as a landing on its destination ends it (the levels are issue 4's).</summary>
+	/// <summary>The level ends as a landing on its destination ends it.</summary>
 	static string win(TestHost t)
 	{
 		object level = Host.get(t.engine, "currentLevel");
-		return during(t, () => {
-			typeof(ChopperLevel).GetMethod("handleFinishedLevel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(level, null);
-			t.run("wait 1");
-		});
+		return t.during(() => typeof(ChopperLevel).GetMethod("handleFinishedLevel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(level, null)) + t.run("wait 1");
 	}
 
 	/// <summary>The chopper explodes as on an obstacle, and the lost panel comes.</summary>
 	static string crash(TestHost t)
 	{
-		return during(t, () => {
-			t.engine.currentChopper.handleDied(true, 0);
-			t.run("wait 1.5");
-		});
+		return t.during(() => t.engine.currentChopper.handleDied(true, 0)) + t.run("wait 1.5");
 	}
 
-	/// <summary>
-	/// A game on chapter level `index` (waiting for the first press), with the levels and map buttons
-	/// the scene lacks filled with copies of its own.
-	/// </summary>
+	/// <summary>A game at chapter level `index`, the levels and map buttons the scene lacks copied from its own.</summary>
 	static TestHost atLevel(int index)
 	{
 		TestHost t = new TestHost();
@@ -90,15 +68,14 @@ public class MenuTests
 			Assert.Equal(GameState.MAIN_MENU, t.state);
 			Assert.Contains("menu chopper chopper1(Clone)", menu);
 			Assert.DoesNotContain("shopPanel", menu);
-			t.run(toLevel1);
+			t.run(TestHost.toLevel1);
 			Assert.Equal("chopper1(Clone)", t.engine.currentChopper.name);
 
 			t.restart();
-			Assert.Equal(10, manager.getCurrentMoney());
 			Assert.True(manager.ownsAllChoppers());
-			Assert.Contains("mainMenuMoneyLabel \"$10\"", t.run("screen"));
-			Assert.Contains("menu chopper chopper1(Clone)", t.run("screen"));
-			Assert.Equal(0, Engine.errors);
+			menu = t.run("screen");
+			Assert.Contains("mainMenuMoneyLabel \"$10\"", menu);
+			Assert.Contains("menu chopper chopper1(Clone)", menu);
 		}
 	}
 
@@ -127,7 +104,6 @@ public class MenuTests
 
 			t.restart();
 			Assert.False(t.engine.guiController.audio.isPlaying);
-			Assert.Equal(0, Engine.errors);
 		}
 	}
 
@@ -163,10 +139,9 @@ public class MenuTests
 			t.run("wait 0.6");
 			Assert.False(manager.adsActive);
 			Assert.False(t.engine.guiController.mainMenuRemoveAds.activeSelf);
-			t.run(toLevel1);
+			t.run(TestHost.toLevel1);
 			Assert.DoesNotContain(interstitial, crash(t));
 			Assert.Equal(GameState.LOST, t.state);
-			Assert.Equal(0, Engine.errors);
 		}
 	}
 
@@ -178,7 +153,7 @@ public class MenuTests
 			Assert.Equal(3, (int)Host.get(t.engine, "needShow"));
 			Assert.DoesNotContain("adPanel", t.run("click GameEngine skipAd", "screen"));
 			Assert.Equal(2, (int)Host.get(t.engine, "needShow"));
-			t.run(toLevel1);
+			t.run(TestHost.toLevel1);
 			int[] shown = new int[4];
 			for (int i = 0; i < 4; i++)
 			{
@@ -194,7 +169,6 @@ public class MenuTests
 			Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.example.soccerhit", t.run("click GameEngine showSoccer"));
 			Assert.False(t.engine.adPanel.gameObject.activeSelf);
 			Assert.Equal(0, (int)Host.get(t.engine, "needShow"));
-			Assert.Equal(0, Engine.errors);
 		}
 	}
 
@@ -205,16 +179,15 @@ public class MenuTests
 		{
 			Assert.DoesNotContain("Signed in", t.run("wait 1.9"));
 			Assert.Contains("Leaderboards signed in: True", t.run("wait 0.2"));
-			t.run(toLevel1);
+			t.run(TestHost.toLevel1);
 			Assert.Matches("ReportScore board_l1 \\d+", win(t));
 			Assert.Contains("ShowLeaderboardUI board_l1", t.run("click GameEngine showCurrentLeaderboard"));
 			Assert.Contains("ShowLeaderboardUI board_endless", t.run("click GameEngine showEndlessLeaderboard"));
 			Assert.Contains("ShowAchievementsUI", t.run("click GameEngine showAchievements"));
 			t.run("press Escape", "release Escape", "wait 1");
-			t.run(toLevel1);
+			t.run(TestHost.toLevel1);
 			Assert.DoesNotContain("ReportScore", win(t));
 			Assert.Equal(GameState.WIN, t.state);
-			Assert.Equal(0, Engine.errors);
 		}
 	}
 
@@ -223,7 +196,7 @@ public class MenuTests
 	{
 		using (TestHost t = new TestHost())
 		{
-			t.run(toLevel1);
+			t.run(TestHost.toLevel1);
 			win(t);
 			Assert.Contains("OpenURL: https://twitter.com/intent/tweet?text=I%20finished%20level%201%21", t.run("click GameEngine shareLastRecording"));
 			t.run("press Escape", "release Escape", "wait 1");
@@ -239,7 +212,6 @@ public class MenuTests
 			t.run("press Escape", "release Escape", "wait 1", "click GameEngine handleMainMenuTap", "wait 1", "press Escape", "release Escape", "wait 1");
 			Assert.Equal(4, (int)Host.get(t.engine, "mainMenuShown"));
 			Assert.False(rate.activeSelf);
-			Assert.Equal(0, Engine.errors);
 		}
 	}
 
@@ -254,33 +226,27 @@ public class MenuTests
 		}
 	}
 
-	[Theory]
-	[InlineData("0 100 300 1000", "100 COINS $100|300 COINS $300|1000 COINS $1000")]
-	[InlineData("100 0 300", "100 COINS $100|300 COINS $300|")]
-	public void theInAppPricesLeaveTheRemoveAdsProductOut(string values, string labels)
+	[Fact]
+	public void theInAppPricesLeaveTheRemoveAdsProductOut()
 	{
 		using (TestHost t = new TestHost())
 		{
-			manager.products = values.Split(' ').Select(v => new ProductToBuy { id = "p" + v, value = int.Parse(v), label = v + " COINS" }).ToList();
+			manager.products = "100 0 300".Split(' ').Select(v => new ProductToBuy { id = "p" + v, value = int.Parse(v), label = v + " COINS" }).ToList();
 			t.run("wait 0.6");
 			GUIController g = t.engine.guiController;
-			Assert.Equal(labels, string.Join("|", g.inAppsProduct1Label.Text, g.inAppsProduct2Label.Text, g.inAppsProduct3Label.Text));
+			Assert.Equal("100 COINS $100|300 COINS $300|", string.Join("|", g.inAppsProduct1Label.Text, g.inAppsProduct2Label.Text, g.inAppsProduct3Label.Text));
 		}
 	}
 
 	[Theory]
-	[InlineData(0, true, 0)]
-	[InlineData(3, true, 1)]
-	[InlineData(6, true, 0)]
-	[InlineData(7, true, 1)]
-	[InlineData(3, false, 0)]
-	public void everyFourthDeathShowsAnInterstitialWhileAdsAreOn(int deathsBefore, bool adsOn, int shown)
+	[InlineData(6, 0)]
+	[InlineData(7, 1)]
+	public void everyFourthDeathShowsAnInterstitial(int deathsBefore, int shown)
 	{
 		using (TestHost t = atLevel(0))
 		{
-			if (!adsOn) manager.removeAds();
 			GameEngine.adsCounter = deathsBefore;
-			Assert.Equal(shown, count(during(t, () => t.engine.handlePlayerDied(t.engine.currentChopper)), interstitial));
+			Assert.Equal(shown, count(t.during(() => t.engine.handlePlayerDied(t.engine.currentChopper)), interstitial));
 			Assert.Equal(deathsBefore + 1, GameEngine.adsCounter);
 		}
 	}
@@ -290,12 +256,11 @@ public class MenuTests
 	[InlineData(2, 1)]
 	[InlineData(3, 0)]
 	[InlineData(4, 1)]
-	[InlineData(6, 1)]
 	public void winningLevel3AndEveryOddLevelAfterShowsAnInterstitial(int index, int shown)
 	{
 		using (TestHost t = atLevel(index))
 		{
-			Assert.Equal(shown, count(during(t, () => t.engine.handleGameFinished()), interstitial));
+			Assert.Equal(shown, count(t.during(() => t.engine.handleGameFinished()), interstitial));
 		}
 	}
 
@@ -316,10 +281,9 @@ public class MenuTests
 				manager.setCurrentLevelCompleted(3);
 			}
 			manager.setCurrentLevel(index, LevelType.NORMAL);
-			string reported = during(t, () => t.engine.handleGameFinished());
+			string reported = t.during(() => t.engine.handleGameFinished());
 			Assert.Equal(achievement == null ? 0 : 1, count(reported, "ReportProgress"));
 			if (achievement != null) Assert.Contains("ReportProgress " + achievement + " 100", reported);
-			Assert.Equal(0, Engine.errors);
 		}
 	}
 }

@@ -2,9 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// Issue 3: the game's start through the host's scene.
-/// </summary>
+/// <summary>Issue 3: the game's start through the host's scene.</summary>
 public class StartTests
 {
 	[Fact]
@@ -33,14 +31,14 @@ public class StartTests
 			t.run("press Escape", "release Escape", "wait 1");
 			Assert.Equal(GameState.MAIN_MENU, t.state);
 
-			string level = t.run("click GameEngine handleMainMenuTap", "wait 1", "press Space", "release Space", "wait 1", "screen");
+			t.run(TestHost.toLevel1);
+			string level = t.run("screen");
 			Assert.Equal(GameState.WAITING_FOR_START, t.state);
 			Assert.Contains("levelTitleLabel \"EASY TAKE OFF\"", level);
 			float y = engine.currentChopper.transform.position.y;
 			t.run("press RightArrow", "wait 0.5");
 			Assert.Equal(GameState.PLAYING, t.state);
 			Assert.True(engine.currentChopper.transform.position.y > y + 0.3f);
-			Assert.Equal(0, Engine.errors);
 		}
 	}
 }

@@ -1,4 +1,3 @@
-// Shared by the test files: the host's game on a temporary prefs file, with its output captured.
 using System;
 using System.IO;
 using Xunit;
@@ -6,13 +5,11 @@ using Xunit;
 // The engine stand-in is static: one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>
-/// Starts the host's game on a new temporary prefs file with Console output captured; run() returns
-/// what its commands printed. Dispose puts the console back and deletes the file.
-/// </summary>
+/// <summary>The host's game on a new temporary prefs file, with Console output captured; no script may throw.</summary>
 public class TestHost : IDisposable {
+	public static readonly string[] toLevel1 = { "click GameEngine handleMainMenuTap", "wait 1", "press Space", "release Space", "wait 1" };
 	public readonly Host host = new Host();
-	public readonly string prefs = Path.GetTempFileName();
+	readonly string prefs = Path.GetTempFileName();
 	readonly StringWriter log = new StringWriter();
 	readonly TextWriter console = Console.Out;
 
@@ -22,26 +19,31 @@ public class TestHost : IDisposable {
 		host.start(prefs);
 	}
 
-	/// <summary>Runs the commands; returns the lines they printed (log and screen).</summary>
-	public string run(params string[] commands) {
+	/// <summary>Returns what the game printed while a ran.</summary>
+	public string during(Action a) {
 		int from = log.GetStringBuilder().Length;
-		foreach (string c in commands) host.run(c);
+		a();
 		return log.ToString().Substring(from);
+	}
+
+	/// <summary>Runs the host's commands; returns what they printed.</summary>
+	public string run(params string[] commands) {
+		return during(() => { foreach (string c in commands) host.run(c); });
 	}
 
 	/// <summary>Saves the prefs and starts the game again on them, as a second run.</summary>
 	public void restart() {
+		Assert.Equal(0, UnityEngine.Engine.errors);
 		host.save();
 		host.start(prefs);
 	}
 
 	public GameState state { get { return host.state; } }
 	public GameEngine engine { get { return host.engine; } }
-	/// <summary>Everything printed since the start.</summary>
-	public string output { get { return log.ToString(); } }
 
 	public void Dispose() {
 		Console.SetOut(console);
 		File.Delete(prefs);
+		Assert.Equal(0, UnityEngine.Engine.errors);
 	}
 }

@@ -26,10 +26,10 @@ public static class AdMobAndroidManager {
 	public static event Action interstitialDismissingScreenEvent, interstitialLeavingApplicationEvent,
 		interstitialPresentingScreenEvent, interstitialReceivedAdEvent;
 
-	internal static void interstitialReceived() { if (interstitialReceivedAdEvent != null) interstitialReceivedAdEvent(); }
+	internal static void interstitialReceived() { interstitialReceivedAdEvent?.Invoke(); }
 
 	internal static void interstitialShown() {
-		if (interstitialPresentingScreenEvent != null) interstitialPresentingScreenEvent();
-		if (interstitialDismissingScreenEvent != null) interstitialDismissingScreenEvent();
+		interstitialPresentingScreenEvent?.Invoke();
+		interstitialDismissingScreenEvent?.Invoke();
 	}
 }

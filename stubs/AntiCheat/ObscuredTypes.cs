@@ -6,8 +6,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes {
 		int value;
 		public static implicit operator ObscuredInt(int v) { return new ObscuredInt { value = v }; }
 		public static implicit operator int(ObscuredInt v) { return v.value; }
-		public static ObscuredInt operator ++(ObscuredInt v) { return v.value + 1; }
-		public static ObscuredInt operator --(ObscuredInt v) { return v.value - 1; }
 		public override string ToString() { return value.ToString(); }
 	}
 
@@ -35,7 +33,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes {
 }
 
 namespace CodeStage.AntiCheat.Detectors {
-	/// <summary>Keeps the callback; nothing here detects cheating, so it never fires by itself.</summary>
+	/// <summary>Nothing here detects cheating, so the callback never fires.</summary>
 	public static class ObscuredCheatingDetector {
 		public static void StartDetection(Action callback) { }
 	}

@@ -5,13 +5,10 @@ using UnityEngine;
 
 public class BezierPath {
 	const int stepsPerSegment = 10;
-	// Per segment: its start point and two control points; the last point closes the list.
+	// Per segment: its start and two control points; then the last point.
 	List<Vector3> controlPoints = new List<Vector3>();
 
-	/// <summary>
-	/// Builds a curve through points. Control points lie along each point's tangent (previous to next
-	/// point), scale times the segment length away from it.
-	/// </summary>
+	/// <summary>Control points lie on each point's tangent, scale times the segment length away.</summary>
 	public void Interpolate(List<Vector3> points, float scale) {
 		controlPoints.Clear();
 		for (int i = 0; i < points.Count - 1; i++) {
@@ -29,7 +26,7 @@ public class BezierPath {
 		return d > 0 ? (b - a) * (1f / d) : Vector3.zero;
 	}
 
-	/// <summary>Samples the curve evenly in t per segment, from the first point to the last.</summary>
+	/// <summary>Samples each segment evenly in t, then the last point.</summary>
 	public List<Vector3> GetDrawingPoints2() {
 		List<Vector3> result = new List<Vector3>();
 		for (int s = 0; s + 3 < controlPoints.Count; s += 3) {

@@ -16,10 +16,6 @@ public static class Everyplay {
 	public static void Show() { Debug.Log("Everyplay: community"); }
 }
 
-/// <summary>Scene component showing a recorded thumbnail; nothing to show here.</summary>
-public class EveryplayAnimatedThumbnail : MonoBehaviour {
-}
+public class EveryplayAnimatedThumbnail : MonoBehaviour { }
 
-/// <summary>Scene component holding thumbnail textures; nothing to hold here.</summary>
-public class EveryplayThumbnailPool : MonoBehaviour {
-}
+public class EveryplayThumbnailPool : MonoBehaviour { }

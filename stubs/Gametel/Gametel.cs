@@ -8,14 +8,14 @@ public static class Gametel {
 	public static bool GetKeyDown(int button) { return down.Contains(button); }
 	public static bool GetKeyUp(int button) { return up.Contains(button); }
 
-	/// <summary>Host only: presses or releases a button between frames.</summary>
+	/// <summary>Host only, between frames.</summary>
 	public static void SetButton(int button, bool pressed) {
 		if (pressed ? held.Add(button) : held.Remove(button)) (pressed ? down : up).Add(button);
 	}
 
-	/// <summary>Host only: called after each frame, so Down and Up last one frame.</summary>
+	/// <summary>Host only, after each frame.</summary>
 	public static void EndFrame() { down.Clear(); up.Clear(); }
 
-	/// <summary>Host only: every button released, for a new start.</summary>
+	/// <summary>Host only: every button released.</summary>
 	public static void Clear() { held.Clear(); EndFrame(); }
 }

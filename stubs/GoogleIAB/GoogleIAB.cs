@@ -8,35 +8,34 @@ public class GooglePurchase {
 }
 
 public static class GoogleIAB {
-	/// <summary>Set only by a test's own call: purchases then succeed and are remembered for this process.</summary>
+	/// <summary>Set only by a test: purchases then succeed and are remembered for this process.</summary>
 	public static bool testPays;
 
 	static List<string> paid = new List<string>();
 
 	public static void init(string publicKey) {
 		Debug.Log("Billing supported");
-		GoogleIABManager.raise(GoogleIABManager.billingSupportedEvent);
+		GoogleIABManager.billingSupportedEvent?.Invoke();
 	}
 
-	/// <summary>Answers the purchases made among the skus: none unless paid in this process while testPays.</summary>
+	/// <summary>The skus paid in this process while testPays.</summary>
 	public static void queryInventory(string[] skus) {
 		List<GooglePurchase> found = new List<GooglePurchase>();
-		foreach (string sku in skus) {
+		foreach (string sku in skus)
 			if (testPays && paid.Contains(sku)) found.Add(new GooglePurchase { productId = sku });
-		}
 		Debug.Log("Billing inventory: " + found.Count + " purchases");
-		GoogleIABManager.raise(GoogleIABManager.queryInventorySucceededEvent, found);
+		GoogleIABManager.queryInventorySucceededEvent?.Invoke(found);
 	}
 
 	public static void purchaseProduct(string sku) {
 		if (!testPays) {
 			Debug.Log("Billing purchase failed: " + sku);
-			GoogleIABManager.raise(GoogleIABManager.purchaseFailedEvent, "payment declined");
+			GoogleIABManager.purchaseFailedEvent?.Invoke("payment declined");
 			return;
 		}
 		paid.Add(sku);
 		Debug.Log("Billing purchased: " + sku);
-		GoogleIABManager.raise(GoogleIABManager.purchaseSucceededEvent, new GooglePurchase { productId = sku });
+		GoogleIABManager.purchaseSucceededEvent?.Invoke(new GooglePurchase { productId = sku });
 	}
 }
 
@@ -45,7 +44,4 @@ public static class GoogleIABManager {
 	public static Action<List<GooglePurchase>> queryInventorySucceededEvent;
 	public static Action<GooglePurchase> purchaseSucceededEvent;
 	public static Action<string> purchaseFailedEvent;
-
-	internal static void raise(Action e) { if (e != null) e(); }
-	internal static void raise<T>(Action<T> e, T arg) { if (e != null) e(arg); }
 }

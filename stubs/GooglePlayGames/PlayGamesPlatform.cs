@@ -5,29 +5,22 @@ using GooglePlayGames.BasicApi.Multiplayer;
 
 namespace GooglePlayGames {
 	public class PlayGamesPlatform {
-		static PlayGamesPlatform instance;
 		bool authenticated;
-		readonly RealTimeClient realTime = new RealTimeClient();
 		internal InvitationReceivedDelegate invitationDelegate;
 
-		public static PlayGamesPlatform Instance {
-			get {
-				if (instance == null) instance = new PlayGamesPlatform();
-				return instance;
-			}
-		}
+		public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
 
 		public static PlayGamesPlatform Activate() {
 			Debug.Log("Google Play Games activated");
 			return Instance;
 		}
 
-		public RealTimeClient RealTime { get { return realTime; } }
+		public RealTimeClient RealTime { get; } = new RealTimeClient();
 
 		public void Authenticate(Action<bool> callback, bool silent) {
 			authenticated = true;
 			Debug.Log("Signed in as " + RealTimeClient.localName);
-			if (callback != null) callback(true);
+			callback?.Invoke(true);
 		}
 
 		public bool IsAuthenticated() { return authenticated; }
@@ -39,12 +32,12 @@ namespace GooglePlayGames {
 
 		public void ReportScore(long score, string board, Action<bool> callback) {
 			Debug.Log("ReportScore " + board + " " + score);
-			if (callback != null) callback(authenticated);
+			callback?.Invoke(authenticated);
 		}
 
 		public void ReportProgress(string achievementId, double progress, Action<bool> callback) {
 			Debug.Log("ReportProgress " + achievementId + " " + progress);
-			if (callback != null) callback(authenticated);
+			callback?.Invoke(authenticated);
 		}
 
 		public void ShowLeaderboardUI(string boardId) { Debug.Log("ShowLeaderboardUI " + boardId); }

@@ -19,8 +19,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer {
 		public string DisplayName;
 	}
 
-	public class Invitation {
-	}
+	public class Invitation { }
 
 	public delegate void InvitationReceivedDelegate(Invitation invitation, bool shouldAutoAccept);
 
@@ -37,7 +36,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer {
 
 		public void AcceptFromInbox(RealTimeMultiplayerListener l) { connect(l); }
 
-		/// <summary>The room connects 1.5 s of game time later, as a real room takes its time (the listener runs it).</summary>
+		/// <summary>The room connects 1.5 s of game time later (a coroutine on the listener).</summary>
 		void connect(RealTimeMultiplayerListener l) {
 			listener = l;
 			((MonoBehaviour)l).StartCoroutine(connectLater(l));
@@ -48,7 +47,7 @@ namespace GooglePlayGames.BasicApi.Multiplayer {
 			if (listener != l) yield break;
 			connected.Clear();
 			connected.Add(GetSelf());
-			connected.Add(opponent());
+			connected.Add(new Participant { ParticipantId = opponentId, DisplayName = opponentName });
 			l.OnRoomSetupProgress(20);
 			l.OnPeersConnected(new string[] { opponentId });
 			l.OnRoomConnected(true);
@@ -62,30 +61,27 @@ namespace GooglePlayGames.BasicApi.Multiplayer {
 			connected.Clear();
 			RealTimeMultiplayerListener l = listener;
 			listener = null;
-			if (l != null) l.OnLeftRoom();
+			l?.OnLeftRoom();
 		}
 
 		public List<Participant> GetConnectedParticipants() { return new List<Participant>(connected); }
 
 		public Participant GetSelf() { return new Participant { ParticipantId = localId, DisplayName = localName }; }
 
-		Participant opponent() { return new Participant { ParticipantId = opponentId, DisplayName = opponentName }; }
-
-		/// <summary>Host only: the opponent's message reaches the room's listener.</summary>
+		/// <summary>Host only: a message from the opponent.</summary>
 		public void receive(byte[] data) {
-			if (listener != null) listener.OnRealTimeMessageReceived(true, opponentId, data);
+			listener?.OnRealTimeMessageReceived(true, opponentId, data);
 		}
 
-		/// <summary>Host only: the opponent's invitation reaches the registered delegate.</summary>
+		/// <summary>Host only: an invitation from the opponent.</summary>
 		public void invite() {
-			InvitationReceivedDelegate d = PlayGamesPlatform.Instance.invitationDelegate;
-			if (d != null) d(new Invitation(), false);
+			PlayGamesPlatform.Instance.invitationDelegate?.Invoke(new Invitation(), false);
 		}
 
 		/// <summary>Host only: the opponent leaves the room.</summary>
 		public void opponentLeaves() {
 			connected.RemoveAll(p => p.ParticipantId == opponentId);
-			if (listener != null) listener.OnPeersDisconnected(new string[] { opponentId });
+			listener?.OnPeersDisconnected(new string[] { opponentId });
 		}
 	}
 }

@@ -20,7 +20,6 @@ namespace UnityEngine {
 		public int layer { get; set; }
 		public bool activeSelf { get { return self; } }
 		public bool activeInHierarchy { get { return self && ((object)t.p == null || t.p.go.activeInHierarchy); } }
-		/// <summary>Sends OnEnable/OnDisable (and a first Awake) down the hierarchy when that changes it.</summary>
 		public void SetActive(bool value) {
 			if (self == value) return;
 			bool was = activeInHierarchy;
@@ -43,31 +42,22 @@ namespace UnityEngine {
 			return c;
 		}
 
-		public T GetComponent<T>() where T : class {
-			foreach (Component c in comps) { T r = c as T; if (r != null) return r; }
-			return null;
-		}
+		public T GetComponent<T>() where T : class { return comps.Find(c => c is T) as T; }
 		public T GetComponentInChildren<T>() where T : class {
 			T[] all = GetComponentsInChildren<T>();
 			return all.Length > 0 ? all[0] : null;
 		}
-		/// <summary>Depth first, this object first; inactive objects only when asked.</summary>
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class {
+		public T[] GetComponentsInChildren<T>() where T : class {
 			List<T> list = new List<T>();
-			collect(list, includeInactive);
+			collect(list);
 			return list.ToArray();
 		}
-		void collect<T>(List<T> list, bool inactive) where T : class {
-			if (!inactive && !activeInHierarchy) return;
+		void collect<T>(List<T> list) where T : class {
+			if (!activeInHierarchy) return;
 			foreach (Component c in comps) { T r = c as T; if (r != null) list.Add(r); }
-			foreach (Transform ch in t.children) ch.go.collect(list, inactive);
+			foreach (Transform ch in t.children) ch.go.collect(list);
 		}
 
-		/// <summary>The first active scene object with that name, or null.</summary>
-		public static GameObject Find(string name) {
-			foreach (GameObject g in Engine.objects)
-				if (!g.destroyed && g.name == name && g.activeInHierarchy && g.inScene) return g;
-			return null;
-		}
+		public static GameObject Find(string name) { return Engine.objects.Find(g => g.name == name && g.activeInHierarchy && g.inScene); }
 	}
 }

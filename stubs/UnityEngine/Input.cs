@@ -16,7 +16,6 @@ namespace UnityEngine {
 		public static bool GetMouseButtonDown(int button) { return buttons.down.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return buttons.up.Contains(button); }
 		public static Vector3 mousePosition { get; internal set; }
-		/// <summary>False unless set.</summary>
 		public static bool multiTouchEnabled { get; set; }
 		public static int touchCount { get { return touchList.Count; } }
 		public static Touch[] touches { get { return touchList.ToArray(); } }
@@ -33,7 +32,7 @@ namespace UnityEngine {
 
 		internal static void endFrame() {
 			keys.down.Clear(); keys.up.Clear(); buttons.down.Clear(); buttons.up.Clear();
-			touchList.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
+			touchList.RemoveAll(t => t.phase == TouchPhase.Ended);
 			for (int i = 0; i < touchList.Count; i++)
 				touchList[i] = new Touch(touchList[i].fingerId, touchList[i].position, TouchPhase.Stationary);
 		}
@@ -51,26 +50,18 @@ namespace UnityEngine {
 		internal Touch(int fingerId, Vector2 position, TouchPhase phase) { this.fingerId = fingerId; this.position = position; this.phase = phase; }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
-	public enum KeyCode {
-		None, Backspace, Tab, Return, Escape, Space,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow, DownArrow, RightArrow, LeftArrow, LeftShift, RightShift, LeftControl, RightControl
-	}
+	public enum KeyCode { None, Escape, Space, A, D, H, J, K, L, P, RightArrow, LeftArrow }
 
 	public static class Time {
-		/// <summary>Game seconds since the start, scaled.</summary>
 		public static float time { get { return (float)Engine.now; } }
-		/// <summary>Engine.frameStep times timeScale.</summary>
 		public static float deltaTime { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 	}
 
-	/// <summary>1280x720 unless the host sets another size (Engine.setScreen).</summary>
 	public static class Screen {
-		public static int width { get; internal set; } = 1280;
-		public static int height { get; internal set; } = 720;
+		public static int width { get { return 1280; } }
+		public static int height { get { return 720; } }
 	}
 }

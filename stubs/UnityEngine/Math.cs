@@ -6,11 +6,8 @@ namespace UnityEngine {
 	public struct Vector2 {
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public static float Distance(Vector2 a, Vector2 b) { return (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y)); }
-		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
+		public static float Distance(Vector2 a, Vector2 b) { return Vector3.Distance(a, b); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return a * d; }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
@@ -22,12 +19,10 @@ namespace UnityEngine {
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 		public static float Distance(Vector3 a, Vector3 b) { Vector3 d = a - b; return (float)Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z); }
-		/// <summary>t is clamped to 0..1.</summary>
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
@@ -43,7 +38,6 @@ namespace UnityEngine {
 		public static Quaternion Euler(float x, float y, float z) {
 			return axis(0, 1, 0, y) * axis(1, 0, 0, x) * axis(0, 0, 1, z);
 		}
-		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 		static Quaternion axis(float ax, float ay, float az, float deg) {
 			double h = deg * Math.PI / 360, s = Math.Sin(h);
 			return new Quaternion((float)(ax * s), (float)(ay * s), (float)(az * s), (float)Math.Cos(h));
@@ -60,7 +54,6 @@ namespace UnityEngine {
 				else { ey = Math.Atan2(-m20, m00); ez = 0; }
 				return new Vector3(deg(ex), deg(ey), deg(ez));
 			}
-			set { this = Euler(value); }
 		}
 		static float deg(double r) { double d = r * 180 / Math.PI % 360; if (d < 0) d += 360; return d >= 359.99999 ? 0 : (float)d; }
 
@@ -77,10 +70,9 @@ namespace UnityEngine {
 	public struct Color {
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1) { }
-		public static Color red { get { return new Color(1, 0, 0); } }
-		public static Color blue { get { return new Color(0, 0, 1); } }
-		public static Color white { get { return new Color(1, 1, 1); } }
+		public static Color red { get { return new Color(1, 0, 0, 1); } }
+		public static Color blue { get { return new Color(0, 0, 1, 1); } }
+		public static Color white { get { return new Color(1, 1, 1, 1); } }
 	}
 
 	public static class Mathf {
@@ -89,9 +81,7 @@ namespace UnityEngine {
 		public static int Max(int a, int b) { return Math.Max(a, b); }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		internal static float Clamp01(float v) { return Clamp(v, 0, 1); }
-		/// <summary>t is clamped to 0..1.</summary>
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		/// <summary>Halves round to the even number.</summary>
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 	}
 
@@ -100,7 +90,6 @@ namespace UnityEngine {
 		static int _seed;
 		static System.Random rng = new System.Random(0);
 		public static int seed { get { return _seed; } set { _seed = value; rng = new System.Random(value); } }
-		/// <summary>In [0, 1).</summary>
 		public static float value { get { float f = (float)rng.NextDouble(); return f < 1f ? f : 0.99999994f; } }
 		public static Vector2 insideUnitCircle {
 			get { double a = rng.NextDouble() * 2 * Math.PI, r = Math.Sqrt(rng.NextDouble()); return new Vector2((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a))); }

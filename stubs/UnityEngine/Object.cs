@@ -9,8 +9,8 @@ namespace UnityEngine {
 		[NonSerialized] string _name = "";
 
 		public string name {
-			get { Component c = this as Component; return c != null && (object)c.go != null ? c.go.name : _name; }
-			set { Component c = this as Component; if (c != null && (object)c.go != null) c.go.name = value; else _name = value; }
+			get { Component c = this as Component; return c != null ? c.go.name : _name; }
+			set { Component c = this as Component; if (c != null) c.go.name = value; else _name = value; }
 		}
 
 		static bool alive(Object o) { return (object)o != null && !o.destroyed; }
@@ -19,37 +19,31 @@ namespace UnityEngine {
 			return la && lb ? ReferenceEquals(a, b) : la == lb;
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return alive(o); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		/// <summary>Copies a GameObject (or a component's GameObject) with its children; see Engine.</summary>
-		public static Object Instantiate(Object original) { return Engine.instantiate(original, false, Vector3.zero, Quaternion.identity); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.instantiate(original, true, position, rotation); }
-		/// <summary>Destroys at the end of the frame, or of the frame t seconds of game time later.</summary>
+		public static Object Instantiate(Object original) { return Engine.instantiate((GameObject)original); }
 		public static void Destroy(Object obj, float t = 0f) { Engine.destroyLater(obj, t); }
-		/// <summary>The components (or scripts) of type T on active scene objects, in creation order.</summary>
 		public static T[] FindObjectsOfType<T>() where T : Object {
-			return Engine.components.FindAll(c => c is T && !c.destroyed && c.go.activeInHierarchy && c.go.inScene).ConvertAll(c => (T)(object)c).ToArray();
+			return Engine.components.FindAll(c => c is T && c.inActiveScene).ConvertAll(c => (T)(object)c).ToArray();
 		}
 	}
 
 	public class Component : Object {
 		[NonSerialized] internal GameObject go;
 		[NonSerialized] internal bool awoken, started;
+		internal bool inActiveScene { get { return !destroyed && go.activeInHierarchy && go.inScene; } }
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
-		/// <summary>Unity 4's shortcut to the AudioSource on this object.</summary>
 		public AudioSource audio { get { return go.GetComponent<AudioSource>(); } }
 		public T GetComponent<T>() where T : class { return go.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return go.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return go.GetComponentsInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() where T : class { return go.GetComponentsInChildren<T>(); }
 	}
 
 	public class Behaviour : Component {
 		internal bool _enabled = true;
 		/// <summary>True while OnEnable has been delivered and OnDisable has not.</summary>
 		[NonSerialized] internal bool live;
-		/// <summary>Toggling it on an active object sends OnEnable or OnDisable.</summary>
 		public bool enabled { get { return _enabled; } set { Engine.setEnabled(this, value); } }
 	}
 
@@ -57,7 +51,7 @@ namespace UnityEngine {
 		/// <summary>Runs the routine to its first yield now; it goes on after each frame's Update.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			if (!go.activeInHierarchy) {
-				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				Debug.Log("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
 			Coroutine c = new Coroutine(this, routine);

@@ -14,19 +14,17 @@ namespace UnityEngine {
 			return null;
 		}
 
-		internal abstract bool box(out Vector2 min, out Vector2 max);
+		internal abstract void box(out Vector2 min, out Vector2 max);
 	}
 
 	/// <summary>A box of size around the object's position, scaled by its lossyScale.</summary>
 	public class BoxCollider2D : Collider2D {
 		public Vector2 size = new Vector2(1, 1);
 
-		internal override bool box(out Vector2 min, out Vector2 max) {
-			Vector3 s = transform.lossyScale;
-			Vector2 c = transform.position;
-			Vector2 h = new Vector2(Math.Abs(size.x * s.x) / 2, Math.Abs(size.y * s.y) / 2);
-			min = c - h; max = c + h;
-			return true;
+		internal override void box(out Vector2 min, out Vector2 max) {
+			Vector3 s = transform.lossyScale, c = transform.position;
+			float w = Math.Abs(size.x * s.x) / 2, h = Math.Abs(size.y * s.y) / 2;
+			min = new Vector2(c.x - w, c.y - h); max = new Vector2(c.x + w, c.y + h);
 		}
 	}
 
@@ -35,8 +33,6 @@ namespace UnityEngine {
 
 	public class Collision2D {
 		public Collider2D collider { get; }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 		public ContactPoint2D[] contacts { get; }
 		internal Collision2D(Collider2D other, Vector2 point) {
 			collider = other;

@@ -9,7 +9,6 @@ namespace UnityEngine {
 	/// <summary>Writes "[game time] message" lines to standard output.</summary>
 	public static class Debug {
 		public static void Log(object message) { Console.WriteLine("[" + Time.time.ToString("F2", CultureInfo.InvariantCulture) + "] " + (message ?? "Null")); }
-		internal static void LogError(object message) { Log(message); }
 	}
 
 	public static class Application {
@@ -57,16 +56,7 @@ namespace UnityEngine {
 	public class Camera : Behaviour {
 		const float orthographicSize = 5f;
 
-		/// <summary>The first enabled Camera on an active scene object.</summary>
-		public static Camera main {
-			get {
-				foreach (Component c in Engine.components) {
-					Camera cam = c as Camera;
-					if (cam != null && !cam.destroyed && cam._enabled && cam.go.activeInHierarchy && cam.go.inScene) return cam;
-				}
-				return null;
-			}
-		}
+		public static Camera main { get { return (Camera)Engine.components.Find(c => c is Camera && ((Camera)c)._enabled && c.inActiveScene); } }
 
 		public Vector3 ScreenToWorldPoint(Vector3 p) {
 			Vector3 c = transform.position;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	public class Transform : Component, IEnumerable {
-		// Copied by Instantiate's own walk, not as fields.
 		[System.NonSerialized] internal Vector3 lp, ls = new Vector3(1, 1, 1);
 		[System.NonSerialized] internal Quaternion lr = Quaternion.identity;
 		[System.NonSerialized] internal Transform p;
@@ -21,7 +20,7 @@ namespace UnityEngine {
 			get { return (object)p == null ? lr : p.rotation * lr; }
 			set { lr = (object)p == null ? value : Quaternion.Inverse(p.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
 		/// <summary>The product of the local scales up the chain (rotation ignored).</summary>
 		internal Vector3 lossyScale { get { return (object)p == null ? ls : Vector3.Scale(p.lossyScale, ls); } }
 
@@ -35,7 +34,6 @@ namespace UnityEngine {
 		}
 		static Vector3 inv(Vector3 s) { return new Vector3(s.x == 0 ? 0 : 1 / s.x, s.y == 0 ? 0 : 1 / s.y, s.z == 0 ? 0 : 1 / s.z); }
 
-		/// <summary>Setting it keeps the world position, rotation and scale.</summary>
 		public Transform parent {
 			get { return p; }
 			set {
@@ -53,7 +51,6 @@ namespace UnityEngine {
 			}
 		}
 
-		/// <summary>Degrees about the local axes.</summary>
 		public void Rotate(float x, float y, float z) { lr = lr * Quaternion.Euler(x, y, z); }
 		public void Rotate(Vector3 eulers) { Rotate(eulers.x, eulers.y, eulers.z); }
 
