@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The endless level: ledges out of both sides with a victim on each tip, a RocketSpawner, a PlaneSpecialEmiter,
-/// rocks and clouds from two DecorationsGenerators, rising water; PoolLog shows the pool's recycling.
+/// rocks and clouds from two DecorationsGenerators, rising water.
 /// </summary>
 public static class EndlessLevel {
 	public static GameObject build() {
@@ -33,7 +33,6 @@ public static class EndlessLevel {
 	/// <summary>A mountain of width w from its tip at the root out to the left (side 0) or right (side 1) border.</summary>
 	static T ledge<T>(string name, int side, float w) where T : DynamicMountain {
 		T m = Parts.mountain<T>(name, w, side == 0 ? -w / 2 : w / 2);
-		m.gameObject.AddComponent<PoolLog>();
 		m.sideSupported = new bool[] { side == 0, side == 1 };
 		m.numberInList = 2;
 		return m;
@@ -78,7 +77,6 @@ public static class EndlessLevel {
 	/// <summary>A DynamicPlaneSpawner prefab with two lanes, items flying right and left.</summary>
 	static DynamicPlaneSpawner planeSpawner(string name, GameObject item, bool clouds) {
 		DynamicPlaneSpawner p = Build.add<DynamicPlaneSpawner>(name);
-		if (!clouds) p.gameObject.AddComponent<PoolLog>();
 		p.hasPredefinedXPos = true;
 		p.bottomPoint = p.basePoint = Build.obj("bottom", p.transform, 0, -0.5f).transform;
 		p.victimSpawnPoint = Build.obj("top", p.transform, 0, 0.5f).transform;
@@ -114,27 +112,8 @@ public static class EndlessLevel {
 		g.randomDEcorationYDiff = 1.5f;
 		g.initialDecorationsNum = 4;
 		DynamicMountain rock = Build.add<DynamicMountain>(side + "Rock");
-		rock.gameObject.AddComponent<PoolLog>();
 		g.mountainsPrefabs = side == "left" ? new DynamicMountain[] { Build.prefab(rock) }
 			: new DynamicMountain[] { Build.prefab(rock), planeSpawner("clouds", mover("cloud", null, 0, 0, 2, 1, 0.5f, false).gameObject, true) };
 		return g;
-	}
-}
-
-/// <summary>Logs a pooled copy going back to the pool and coming out again.</summary>
-public class PoolLog : MonoBehaviour {
-	static int copies;
-	int number;
-	bool spawned;
-
-	void Awake() { number = ++copies; }
-
-	void OnEnable() {
-		if (spawned) Debug.Log("pool: " + name + " #" + number + " out again");
-		spawned = true;
-	}
-
-	void OnDisable() {
-		Debug.Log(string.Format(System.Globalization.CultureInfo.InvariantCulture, "pool: {0} #{1} back at y {2:F1}", name, number, transform.position.y));
 	}
 }

@@ -16,11 +16,13 @@ public class Host {
 	public void start(string prefsPath) {
 		Engine.reset();
 		Gametel.Clear();
+		Everyplay.Clear();
 		GameEngine.adsCounter = 0;
 		Engine.loadPrefs(prefsPath);
 		Engine.beginScene();
 		Scene.build();
 		Engine.endScene();
+		Scene.dismissPanels();
 		frame();
 	}
 

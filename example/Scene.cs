@@ -9,6 +9,7 @@ using UnityEngine;
 public static class Scene {
 	/// <summary>Chopper prices, by index in GameManager.choppers.</summary>
 	public static readonly int[] prices = { 0, 50, 150 };
+	static readonly List<UIPanel> panels = new List<UIPanel>();
 
 	public static void build() {
 		Parts.begin();
@@ -33,8 +34,17 @@ public static class Scene {
 		engine.tapToPlay = Build.label("tapToPlay", menu, "TAP TO PLAY").gameObject;
 		engine.adPanel = Build.add<UIPanel>("adPanel", gui.transform);
 		Build.label("adLabel", engine.adPanel.transform, "TRY OUR SOCCER GAME");
+		engine.adPanel.Dismiss();
 		engine.levelsSelectHandler = levelMap(gui.levelsPanel);
 		shop(gui.shopPanel);
+	}
+
+	/// <summary>
+	/// Dismisses the GUI's panels once the scene has woken: an EZGUI scene holds them dismissed but loaded, and
+	/// here Dismiss deactivates, so they wake with the scene first (the level map and shop need their Awake).
+	/// </summary>
+	public static void dismissPanels() {
+		foreach (UIPanel p in panels) p.Dismiss();
 	}
 
 	static GameManager gameManager() {
@@ -93,6 +103,7 @@ public static class Scene {
 	/// </summary>
 	static GUIController guiController() {
 		GUIController gui = Build.add<GUIController>("GUI");
+		panels.Clear();
 		gui.gameObject.AddComponent<AudioSource>();
 		FieldInfo[] fields = typeof(GUIController).GetFields();
 		foreach (FieldInfo f in fields.OrderBy(f => f.FieldType != typeof(UIPanel))) {
@@ -108,6 +119,7 @@ public static class Scene {
 			GameObject g = Build.obj(f.Name, parent);
 			if (f.FieldType != typeof(UIPanel) && f.FieldType != typeof(SpriteText)) g.AddComponent<SpriteText>().Text = f.Name;
 			f.SetValue(gui, f.FieldType == typeof(GameObject) ? (object)g : g.AddComponent(f.FieldType));
+			if (f.FieldType == typeof(UIPanel)) panels.Add((UIPanel)f.GetValue(gui));
 			g.SetActive(f.FieldType != typeof(GameObject));
 		}
 		TutorialPanel t = gui.tutorial;

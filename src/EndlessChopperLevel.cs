@@ -442,7 +442,7 @@ public class EndlessChopperLevel : ChopperLevel
     /// </summary>
     protected void handleChangeSpeed(int val)
     {
-        if (this.currentPointResult == 1 || this.currentPointResult == 2)
+        if (this.currentPointResult == 0 || this.currentPointResult == 1)
         {
         }
         else

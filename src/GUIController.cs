@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Reflection;
 
 /// <summary>The scene's panels and labels: one current panel, with popups and the HUD over it.</summary>
 public class GUIController : MonoBehaviour {
@@ -100,16 +99,6 @@ public class GUIController : MonoBehaviour {
 	protected int finishedStars;
 	protected int moneyToken;
 	protected int shownMoney;
-
-	/// <summary>Hides every panel but the current one.</summary>
-	void Start() {
-		foreach (FieldInfo f in GetType().GetFields()) {
-			UIPanel p = f.GetValue(this) as UIPanel;
-			if (p != null && p != currentPanel) {
-				dismiss(p);
-			}
-		}
-	}
 
 	/// <summary>Panels with a ScrolledArea show through it.</summary>
 	protected void bringIn(UIPanel p) {

@@ -186,6 +186,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		instance = this;
 		// The ad counter defaults to 3 when nothing is stored.
 		needShow = PlayerPrefs.GetInt(adKey, 3);
+		if (needShow > 0) adPanel.BringIn();
 		guiController.showBottomButtons();
 	}
 
@@ -1687,9 +1688,8 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 
 	protected bool everyplayEnabled()
 	{
-		// This always returns false, so none of the Everyplay recording, thumbnail or metadata
-		// branches run, and sharing falls back to the game's own share calls.
-		return false;
+		// Recording needs both the SDK's support and the player's recording setting.
+		return everyplayActive && gameManager.everyplayActive;
 	}
 
 	protected void handleEveryplayEnded(string content, float timeout)

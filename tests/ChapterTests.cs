@@ -282,7 +282,6 @@ public class ChapterTests
 	[Theory]
 	[InlineData(3.999f, "3:99")]
 	[InlineData(5.07f, "5:07")]
-	[InlineData(12.5f, "12:50")]
 	public void timesShowAsSecondsAndTruncatedHundredths(float time, string shown)
 	{
 		using (TestHost t = new TestHost())

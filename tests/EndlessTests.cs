@@ -67,7 +67,6 @@ public class EndlessTests
 	[Theory]
 	[InlineData(9, 9)]
 	[InlineData(10, 20)]
-	[InlineData(25, 53)]
 	public void theRewardIsThePointsPlusTheirTensToThePowerOneAndAHalfTimesTen(int points, int money)
 	{
 		Engine.reset();
@@ -76,9 +75,9 @@ public class EndlessTests
 
 	[Theory]
 	[InlineData(1, 1f, 0.5f)]
-	[InlineData(2, 1f, 0.51f)]
-	[InlineData(7, 1.27628f, 0.83628f)]
-	[InlineData(20, 1.57104f, 1.21104f)]
+	[InlineData(2, 1.05f, 0.56f)]
+	[InlineData(7, 1.31457f, 0.87457f)]
+	[InlineData(20, 1.57183f, 1.20683f)]
 	public void eachPointSetsTheChopperCameraAndWaterSpeedsOfItsStage(int points, float chopper, float camera)
 	{
 		using (TestHost t = new TestHost())

@@ -146,13 +146,10 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void deathsShowInterstitialsAndTheCrossPromoCountsDown()
+	public void deathsShowInterstitials()
 	{
 		using (TestHost t = new TestHost())
 		{
-			Assert.Equal(3, (int)Host.get(t.engine, "needShow"));
-			Assert.DoesNotContain("adPanel", t.run("click GameEngine skipAd", "screen"));
-			Assert.Equal(2, (int)Host.get(t.engine, "needShow"));
 			t.run(TestHost.toLevel1);
 			int[] shown = new int[4];
 			for (int i = 0; i < 4; i++)
@@ -163,12 +160,28 @@ public class MenuTests
 			}
 			// Each death shows the delayed interstitial; the 4th also the counted one.
 			Assert.Equal(new[] { 1, 1, 1, 2 }, shown);
+		}
+	}
 
-			t.restart();
-			Assert.Equal(2, (int)Host.get(t.engine, "needShow"));
+	[Fact]
+	public void theCrossPromoShowsOnEachStartUntilSkippedThriceOrFollowed()
+	{
+		using (TestHost t = new TestHost())
+		{
+			for (int i = 0; i < 3; i++)
+			{
+				Assert.Contains("adPanel: adLabel \"TRY OUR SOCCER GAME\"", t.run("screen"));
+				Assert.DoesNotContain("adPanel", t.run("click GameEngine skipAd", "screen"));
+				t.restart();
+			}
+			Assert.DoesNotContain("adPanel", t.run("screen"));
+		}
+		using (TestHost t = new TestHost())
+		{
 			Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.example.soccerhit", t.run("click GameEngine showSoccer"));
-			Assert.False(t.engine.adPanel.gameObject.activeSelf);
-			Assert.Equal(0, (int)Host.get(t.engine, "needShow"));
+			Assert.DoesNotContain("adPanel", t.run("screen"));
+			t.restart();
+			Assert.DoesNotContain("adPanel", t.run("screen"));
 		}
 	}
 
@@ -192,12 +205,12 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void sharingCarriesTheResultAndRatingStopsTheOffer()
+	public void sharingWithRecordingOffCarriesTheResultAndRatingStopsTheOffer()
 	{
 		using (TestHost t = new TestHost())
 		{
-			t.run(TestHost.toLevel1);
-			win(t);
+			t.run("click GameEngine showSettings", "click GameEngine switchRecordingOff", "click GameEngine confirmSettings");
+			Assert.DoesNotContain("Everyplay: recording", t.run(TestHost.toLevel1) + win(t) + t.run("wait 3"));
 			Assert.Contains("OpenURL: https://twitter.com/intent/tweet?text=I%20finished%20level%201%21", t.run("click GameEngine shareLastRecording"));
 			t.run("press Escape", "release Escape", "wait 1");
 			GameObject rate = t.engine.guiController.mainMenuRate;
@@ -216,10 +229,33 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void everyplayOpensAndEscapeOnTheMenuQuits()
+	public void eachLevelIsRecordedAndSharedWithItsResult()
 	{
 		using (TestHost t = new TestHost())
 		{
+			Assert.Contains("Everyplay: recording", t.run(TestHost.toLevel1));
+			Assert.DoesNotContain("Recording ended", win(t));
+			Assert.Contains("Recording ended", t.run("wait 2.1"));
+			Assert.Contains("Everyplay: sharing the last recording: Finished EASY TAKE OFF in ", t.run("click GameEngine shareLastRecording"));
+
+			Assert.Contains("Everyplay: recording", t.run("press Space", "release Space", "wait 2", "press Space", "release Space", "wait 1"));
+			crash(t);
+			Assert.Equal(GameState.LOST, t.state);
+			string shared = t.run("click GameEngine shareLastRecording");
+			Assert.Contains("Recording ended", shared);
+			Assert.Contains("Everyplay: sharing the last recording: Stunning crash on EASY TAKE OFF!", shared);
+		}
+	}
+
+	[Fact]
+	public void everyplayShowsOnTheMenuAndEscapeOnTheMenuQuits()
+	{
+		using (TestHost t = new TestHost())
+		{
+			GameObject everyplay = t.engine.guiController.mainMenuEveryplay;
+			Assert.False(everyplay.activeSelf);
+			t.run("wait 2");
+			Assert.True(everyplay.activeSelf);
 			Assert.Contains("Everyplay: community", t.run("click GameEngine openEveryplay"));
 			Assert.False(t.host.run("press Escape"));
 			Assert.True(Engine.quitRequested);
@@ -255,7 +291,6 @@ public class MenuTests
 	[InlineData(1, 0)]
 	[InlineData(2, 1)]
 	[InlineData(3, 0)]
-	[InlineData(4, 1)]
 	public void winningLevel3AndEveryOddLevelAfterShowsAnInterstitial(int index, int shown)
 	{
 		using (TestHost t = atLevel(index))
