@@ -178,7 +178,7 @@ public static class Scene {
 
 	static void shop(UIPanel panel) {
 		ShopPanel shop = panel.gameObject.AddComponent<ShopPanel>();
-		shop.scrolledObject = Build.obj("shopList", panel.transform).transform;
+		shop.scrolledObject = Build.obj("shopList", panel.transform, 0, -0.5f).transform;
 		for (int i = 0; i < prices.Length; i++) {
 			ChopperCircle c = Build.add<ChopperCircle>("chopperCircle" + i, shop.scrolledObject, 2.5f * i - 2.5f, 0);
 			c.chopperIndex = i;

@@ -21,7 +21,7 @@ public class BoostTutorialPanel : MonoBehaviour {
 	
 	public UIPanel panel;
 	
-	protected bool animating = true;
+	protected bool animating = false;
 	protected bool shown = false;
 	
 	protected float boostOnTime = 0.5f;
@@ -53,6 +53,7 @@ public class BoostTutorialPanel : MonoBehaviour {
 	}
 	
 	public void hideTutorial(){
+		StopAllCoroutines();
 		animating = false;
 		shown = false;
 		panel.Dismiss();

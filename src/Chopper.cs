@@ -447,7 +447,7 @@ public class Chopper : MonoBehaviour
         this.playClip(this.dieClip[index]);
 
         GameObject expl = (GameObject)GameObject.Instantiate(this.explosionPrefab[index]);
-        expl.transform.position = this.transform.position + this.explosionDelta[index];
+        expl.transform.position = pos + this.explosionDelta[index];
 
         // Index 0 with blink hides the model; index 1 starts sinking and disables the model
         // collider so the wreck falls through.

@@ -356,15 +356,14 @@ public class ChopperLevel : MonoBehaviour, MountainContainer
 
 
     /// <summary>
-    /// With no preset destination, a random entry of landings is chosen; Random.value is below 1,
-    /// so the index stays in range.
+    /// With no preset destination, a random entry of landings is chosen.
     /// </summary>
     protected virtual void handleDestPointsAchieved()
     {
         this.shouldLand = true;
         if (destLanding == null)
         {
-            destLanding = landings[(int) (UnityEngine.Random.value*landings.Length)];
+            destLanding = landings[UnityEngine.Random.Range(0, landings.Length)];
         }
 
         this.gameEngine.allVictimsCollected();

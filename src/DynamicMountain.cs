@@ -111,7 +111,7 @@ public class DynamicMountain : MonoBehaviour
         {
             for (int rr = 0; rr < num; rr++)
             {
-                int random = (int)(UnityEngine.Random.value * specificPrefabs.Count);
+                int random = UnityEngine.Random.Range(0, specificPrefabs.Count);
                 var go = PoolManager.Spawn(specificPrefabs[random]);
 
                 if (specificPrefabs.Count > 0)
@@ -122,7 +122,7 @@ public class DynamicMountain : MonoBehaviour
 
                 if (placeOpposite && locations.Count > 0)
                 {
-                    random = (int)(UnityEngine.Random.value * locations.Count);
+                    random = UnityEngine.Random.Range(0, locations.Count);
 
                     loc = locations[random];
                     locations.RemoveAt(random);

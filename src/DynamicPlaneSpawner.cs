@@ -10,9 +10,8 @@ public class DynamicPlaneSpawner : DynamicMountain
 	public override void init (ChopperLevel l, MountainContainer cont)
 	{
 		base.init (l, cont);
-		// Picks one spawner uniformly; Random.value can return 1.0, which would give an index
-		// equal to the length and leave activeSpawner unset here.
-		int randInt = (int)(UnityEngine.Random.value*planesSpawners.Length);
+		// Picks one spawner uniformly.
+		int randInt = UnityEngine.Random.Range(0, planesSpawners.Length);
 		int currentPoints = l.getCurrentPoints();
 		// Speed and spawn rate scale with score: 50 points gives a factor of 1.5, 200 points gives
 		// 3.

@@ -126,7 +126,7 @@ public class DynamicSpawner : MonoBehaviour
 	
 	public void spawnNewItem ()
 	{
-		int rand = (int)(UnityEngine.Random.value*movingObjectPrefabs.Length);
+		int rand = UnityEngine.Random.Range(0, movingObjectPrefabs.Length);
 		
 		GameObject go = PoolManager.Spawn(movingObjectPrefabs[rand]) as GameObject;
 		
@@ -146,7 +146,7 @@ public class DynamicSpawner : MonoBehaviour
 				// the first quarter.
 				pos += (destPosition.position - pos)/4f;
 				
-				pos += UnityEngine.Random.value*(destPosition.position - pos)*3f/4;
+				pos += UnityEngine.Random.value*(destPosition.position - pos);
 			}
 			else
 			{

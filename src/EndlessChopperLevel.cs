@@ -363,7 +363,7 @@ public class EndlessChopperLevel : ChopperLevel
         {
             this.prepareObstaclesList();
         }
-        int index = (int) (UnityEngine.Random.value*(this.obstaclesLists[side].Count));
+        int index = UnityEngine.Random.Range(0, this.obstaclesLists[side].Count);
         DynamicMountain ret = obstaclesLists[side][index];
         obstaclesLists[side].RemoveAt(index);
 

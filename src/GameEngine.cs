@@ -941,11 +941,11 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		}
 		else
 		{
+			handleWaitForConfirmation();
 			if (!isInGame())
 			{
 				return;
 			}
-			handleWaitForConfirmation();
 			waiting = waitingForStart();
 			handleEnvironment(waiting);
 			handleCounting();
@@ -2058,8 +2058,8 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		guiController.hideCurrentPanel();
 		guiController.backupPrevPanel();
 		multiplayerController.sendRefuseMessage();
-		// This set flag makes the coming LeftRoomConfirmed skip the main menu once, because the
-		// player stays where they were.
+		// This set flag makes the coming LeftRoomConfirmed keep the level and skip the main menu
+		// once, because the player stays where they were.
 		dontGoTOMainMenu = true;
 		StartCoroutine(scheduledLeaveRoom(0.1f));
 	}
@@ -2125,10 +2125,11 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 	protected void handleWaitForConfirmation()
 	{
 		// An unanswered confirmation is abandoned after confirmationTimeout, 30 s, and shown as a
-		// refusal. This check runs only while Update is in an in-game state.
+		// refusal.
 		if (waitingForConfirmation && Time.time - waitingForConfirmationStart > confirmationTimeout)
 		{
 			waitingForConfirmation = false;
+			dontGoTOMainMenu = true;
 			multiplayerController.leaveRoom();
 			guiController.showOpponentRefused();
 		}
@@ -2175,9 +2176,9 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 	public void LeftRoomConfirmed()
 	{
 		Debug.Log("Left room confirmed");
-		destroyLevel();
 		if (!dontGoTOMainMenu)
 		{
+			destroyLevel();
 			showMainMenu();
 		}
 		// The flag is one-shot and is cleared after every room leave.

@@ -18,7 +18,7 @@ public class MultiplayerPlayer {
 	}
 
 	public bool isLower (MultiplayerPlayer playa){
-		// Ordinal culture comparison. The player with the lower id acts as host.
-		return playerId.CompareTo (playa.playerId) == -1;
+		// Ordinal comparison, the same on every device. The player with the lower id acts as host.
+		return string.CompareOrdinal (playerId, playa.playerId) < 0;
 	}
 }

@@ -39,7 +39,9 @@ public class ParticleSwitcher : ObjectSwitcher
 			
 			if ( colliderObject != null )
 			{
-				// Hidden straight away so the stopped effect cannot hit.
+				// Hidden straight away, and a pending switch-on is cancelled, so the stopped effect
+				// cannot hit.
+				StopAllCoroutines();
 				colliderObject.SetActive(false);
 			}
 		}

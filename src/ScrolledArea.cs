@@ -79,6 +79,7 @@ public class ScrolledArea : MonoBehaviour {
 	protected virtual void init(){
 		panel = GetComponent<UIPanel>();
 		initialPos = scrolledObject.localPosition;
+		destPosition = initialPos;
 	}
 
 	public void show(){

@@ -49,6 +49,7 @@ public class TutorialPanel : MonoBehaviour {
 	}
 	
 	public void hideTutorial(){
+		StopAllCoroutines();
 		// Turned off so the path stops while the panel is hidden.
 		movingObject.automatic = false;
 		animating = false;

@@ -12,11 +12,10 @@ public class TwoPlayerEndlessLevel : EndlessChopperLevel
 	
 	public void setPlayerOnLeft ( bool flag, Chopper chop, GameEngine engine )
 	{
-		// Landings are picked from playerOnLeft as set when initLandings runs, which here is
-		// before the flag is updated.
+		// Landings are picked from playerOnLeft, so the flag is set first.
+		playerOnLeft = flag;
 		this.initLandings();
 		
-		playerOnLeft = flag;
 		this.gameEngine = engine;
 		this.leftOriented = !playerOnLeft;
 		this.opponentChopper = chop;
@@ -102,7 +101,7 @@ public class TwoPlayerEndlessLevel : EndlessChopperLevel
 	public override void init (GameEngine main, Chopper chop)
 	{
 		// Random start of 0 or 1 for the spawner index, set before base init uses it.
-		currentMountainSpawnerIndex = (int)(UnityEngine.Random.value*2f);
+		currentMountainSpawnerIndex = UnityEngine.Random.Range(0, 2);
 		base.init (main, chop);
 		
 		// Neither chopper dies from hits in the race.

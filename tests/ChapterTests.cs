@@ -21,7 +21,7 @@ public class ChapterTests
 	}
 
 	/// <summary>A game at `level`'s start, the levels before completed, flying `chopper`.</summary>
-	static TestHost at(int level, int chopper = 0)
+	static TestHost at(int level, int chopper = 0, string wait = "wait 1")
 	{
 		TestHost t = new TestHost();
 		GameManager m = GameManager.getGameManager();
@@ -30,7 +30,7 @@ public class ChapterTests
 		m.handleBuyChopper(chopper);
 		m.setCurrentChopperIndex(chopper);
 		t.restart();
-		t.run("click GameEngine handleMainMenuTap", "wait 1", "level " + level, "wait 1");
+		t.run("click GameEngine handleMainMenuTap", "wait 1", "level " + level, wait);
 		return t;
 	}
 
@@ -168,8 +168,12 @@ public class ChapterTests
 	{
 		using (TestHost t = at(2, 0))
 			Assert.False(t.engine.guiController.isBoostTutorialShown());
-		using (TestHost t = at(2, 1)) {
+		using (TestHost t = at(2, 1, "wait 0.6")) {
 			GUIController gui = t.engine.guiController;
+			GameObject boost = gui.boostTutorial.boost.gameObject;
+			Assert.True(gui.isBoostTutorialShown() && !boost.activeSelf);
+			t.run("wait 1");
+			Assert.True(boost.activeSelf);
 			foreach (bool shown in new[] { true, true, false }) {
 				Assert.True(gui.isBoostTutorialShown());
 				t.run("press RightArrow", "release RightArrow");

@@ -56,6 +56,7 @@ public class MenuTests
 			Assert.Equal("lockedClip", t.engine.audio.clip.name);
 			Assert.Equal(60, manager.getCurrentMoney());
 			string bought = t.run("click chopperCircle1 buyChopper", "wait 1", "screen");
+			Assert.Equal(new Vector3(0, -0.5f, 0), GameObject.Find("shopList").transform.localPosition);
 			Assert.Equal("boughtClip", t.engine.audio.clip.name);
 			Assert.Contains("shopPanel: shopMoneyLabel \"$10\", circle \"CHOPPER 0 $0\", circle \"CHOPPER 1 $50\", circle \"CHOPPER 2 $150\", locked", bought);
 			Assert.DoesNotContain("ach_all_choppers", bought);

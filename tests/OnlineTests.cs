@@ -138,6 +138,13 @@ public class OnlineTests
 			Assert.Equal(GameState.MAIN_MENU, t.state);
 			Assert.Null(Host.get(t.engine, "currentLevel"));
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<Chopper>());
+
+			t.run(TestHost.toLevel1);
+			t.run("press RightArrow", "wait 0.3", "release RightArrow");
+			t.during(() => t.engine.multiplayerController.startMatchMaking(true));
+			t.run("wait 1.6", "click GameEngine refuseMultiplayer", "wait 0.2");
+			Assert.Equal(GameState.PLAYING, t.state);
+			Assert.NotNull(Host.get(t.engine, "currentLevel"));
 		}
 	}
 

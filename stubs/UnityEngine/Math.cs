@@ -91,6 +91,8 @@ namespace UnityEngine {
 		static System.Random rng = new System.Random(0);
 		public static int seed { get { return _seed; } set { _seed = value; rng = new System.Random(value); } }
 		public static float value { get { float f = (float)rng.NextDouble(); return f < 1f ? f : 0.99999994f; } }
+		/// <summary>An int from min up to max, max left out.</summary>
+		public static int Range(int min, int max) { return min + (int)(value * (max - min)); }
 		public static Vector2 insideUnitCircle {
 			get { double a = rng.NextDouble() * 2 * Math.PI, r = Math.Sqrt(rng.NextDouble()); return new Vector2((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a))); }
 		}

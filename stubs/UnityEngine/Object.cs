@@ -59,6 +59,10 @@ namespace UnityEngine {
 			c.advance();
 			return c;
 		}
+
+		public void StopAllCoroutines() {
+			foreach (Coroutine r in Engine.routines) if (r.owner == this) r.done = true;
+		}
 	}
 
 	public sealed class Coroutine {
