@@ -406,8 +406,8 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 
 	protected void playCountClip(int index)
 	{
-		base.audio.clip = countingClips[index];
-		base.audio.Play();
+		audio.clip = countingClips[index];
+		audio.Play();
 	}
 
 	public void playLocked()
@@ -495,7 +495,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 
 	public float getTimePlay()
 	{
-		return (float)timePlay;
+		return timePlay;
 	}
 
 	protected void showCounting(int val)
@@ -503,7 +503,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		// Shows the starting number and plays its clip, then decrements, so the next tick shows
 		// val - 1.
 		counter = val;
-		guiController.showCountingPanel(string.Empty + counter);
+		guiController.showCountingPanel(counter.ToString());
 		lastCountTime = Time.time;
 		playCountClip(counter);
 		currentState = GameState.COUNTING;
@@ -521,7 +521,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 				lastCountTime = Time.time;
 				if (counter > 0)
 				{
-					guiController.showCount(string.Empty + counter);
+					guiController.showCount(counter.ToString());
 					playCountClip(counter);
 					counter--;
 				}
@@ -548,10 +548,10 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 
 	private void Start()
 	{
-		GameObject gameObject = GameObject.Find("GameManager");
-		if (gameObject != null)
+		GameObject managerObject = GameObject.Find("GameManager");
+		if (managerObject != null)
 		{
-			gameManager = gameObject.GetComponent<GameManager>();
+			gameManager = managerObject.GetComponent<GameManager>();
 		}
 		showMainMenu();
 		currentState = GameState.MAIN_MENU;
@@ -854,8 +854,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 	{
 		if (currentLevel.cameraFollow && currentChopper != null)
 		{
-			Chopper chopper = currentChopper;
-			cameraFollow.follow(chopper.transform.position, currentLevel.maxFollowHeight);
+			cameraFollow.follow(currentChopper.transform.position, currentLevel.maxFollowHeight);
 		}
 	}
 
@@ -888,7 +887,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 	protected void animateTapToPlay()
 	{
 		// Blinks the "tap to play" prompt, toggling it every 0.5 s.
-		if (!(Time.time - lastSwitchTime <= 0.5f))
+		if (Time.time - lastSwitchTime > 0.5f)
 		{
 			lastSwitchTime = Time.time;
 			if (tapToPlay.activeInHierarchy)
@@ -1057,8 +1056,8 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		// stack levels.
 		destroyLevel();
 		GameObject currentLevelPrefab = gameManager.getCurrentLevelPrefab();
-		GameObject gameObject = (GameObject)Object.Instantiate(currentLevelPrefab);
-		currentLevel = gameObject.GetComponent<ChopperLevel>();
+		GameObject levelObject = (GameObject)Object.Instantiate(currentLevelPrefab);
+		currentLevel = levelObject.GetComponent<ChopperLevel>();
 		// A value of -1 from getStarsForLevel is treated elsewhere as not yet available. Endless
 		// mode always shows 0 stars.
 		int stars = gameManager.getStarsForLevel(gameManager.getCurrentLevelIndex());
@@ -1262,8 +1261,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		// Seeds Unity's global random generator from the host id's hash, so both peers of a match
 		// draw the same sequence when they share that id and runtime. The seed must be set before
 		// initCurrentLevel below builds the level.
-		int hashCode = hostId.GetHashCode();
-		UnityEngine.Random.seed = hashCode;
+		UnityEngine.Random.seed = hostId.GetHashCode();
 		guiController.showBackFromMultiplayer();
 		setMultiplayerMode();
 		// This runs after setMultiplayerMode, so the level is built while the game mode is
@@ -1421,15 +1419,15 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 
 	protected Chopper createChopper(bool multiplayer, bool player)
 	{
-		GameObject gameObject = null;
+		GameObject chopperObject;
 		if (!multiplayer)
 		{
-			gameObject = (GameObject)Object.Instantiate(gameManager.getCurrentChopperPrefab());
-			return gameObject.GetComponent<Chopper>();
+			chopperObject = (GameObject)Object.Instantiate(gameManager.getCurrentChopperPrefab());
+			return chopperObject.GetComponent<Chopper>();
 		}
 		// Multiplayer uses fixed prefabs: slot 0 for the local player and slot 1 for the opponent.
-		gameObject = (GameObject)Object.Instantiate(gameManager.getMultiplayerChopperPrefab(player ? 0 : 1));
-		return gameObject.GetComponent<Chopper>();
+		chopperObject = (GameObject)Object.Instantiate(gameManager.getMultiplayerChopperPrefab(player ? 0 : 1));
+		return chopperObject.GetComponent<Chopper>();
 	}
 
 	public void handlePlayerDied(Chopper chopper)
@@ -1441,7 +1439,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		showDeleyedAdd(addDelayVal);
 		StartCoroutine(scheduledShowFinalPanel(0.5f));
 		// Only endless runs report a score. Chapter crashes use the level title instead.
-		int val = ((!currentLevel.isEndless()) ? 0 : currentLevel.getCurrentPoints());
+		int val = currentLevel.isEndless() ? currentLevel.getCurrentPoints() : 0;
 		string content = string.Empty;
 		if (currentLevel.isEndless())
 		{
@@ -1502,7 +1500,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 				// check then withdraws the offer on the last level.
 				currentLosts = 0;
 				// The last level never offers a skip, because there is no next level to skip to.
-				propose = propose && (int)gameManager.currentLevelIndex < gameManager.levels.Length - 1;
+				propose = propose && gameManager.currentLevelIndex < gameManager.levels.Length - 1;
 			}
 			else if (!gameManager.hasVideo())
 			{
@@ -1512,7 +1510,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 			}
 			float bestTimeForKey = gameManager.getBestTimeForKey(currentLevel.levelKey);
 			// -1 means no best time yet, shown as "?".
-			string timeS = ((!(bestTimeForKey == -1f)) ? formatTime(bestTimeForKey) : "?");
+			string timeS = bestTimeForKey == -1f ? "?" : formatTime(bestTimeForKey);
 			guiController.showLostPanel(timeS, nextAvailable, propose, currentLevel.levelTitle);
 		}
 	}
@@ -1590,11 +1588,11 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 
 	public void handleGameFinished()
 	{
-		var currentLevl = gameManager.getCurrentLevelIndex() + 1;
-		Debug.Log("################: "+currentLevl);
+		int levelNumber = gameManager.getCurrentLevelIndex() + 1;
+		Debug.Log("################: " + levelNumber);
 		// The one-based level number, so the interstitial follows wins on levels 3, 5, 7 and every
 		// later odd level.
-		if (currentLevl >= 3 && currentLevl % 2 != 0)
+		if (levelNumber >= 3 && levelNumber % 2 != 0)
 		{
 			MyAdsManager.Instance.ShowAds(eMyAdsTypes.INTERSTITIAL);
 		}
@@ -1605,11 +1603,11 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		playClip(victoryClip);
 		float bestTimeForKey = gameManager.getBestTimeForKey(currentLevel.levelKey);
 		bool newRecord = false;
-		if (bestTimeForKey == -1f || (float)timePlay < bestTimeForKey)
+		if (bestTimeForKey == -1f || timePlay < bestTimeForKey)
 		{
 			newRecord = true;
 			gameManager.setBestTimeForKey(currentLevel.levelKey, timePlay);
-			bestTimeForKey = (float)timePlay;
+			bestTimeForKey = timePlay;
 			gameManager.sendCurrentTimeResult(timePlay);
 			// Level-count achievements are checked only on a new record, with zero-based indexes
 			// 9, 19, 39 and 51, that is levels 10, 20, 40 and 52.
@@ -1657,13 +1655,12 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		{
 			int starsForLevel = gameManager.getStarsForLevel(gameManager.getCurrentLevelIndex());
 			int starsNumber = getStarsNumber(timePlay);
-			int moneyEarned = 0;
 			// Reward rule. On a first clear (no stars stored yet), the player gets the full money
 			// for the stars earned. If the player gets no more stars than before, the reward is a
 			// small consolation: 1 plus 20% of that money, rounded. If the player beats the old
 			// star count, only the difference is paid. Example: the level pays 10 for 2 stars and
 			// 2 stars are already stored. Replaying for 2 stars gives 1 + round(10 * 0.2) = 3.
-			moneyEarned = ((starsForLevel <= 0) ? currentLevel.getMoneyForStars(starsNumber) : ((starsNumber <= starsForLevel) ? (1 + Mathf.RoundToInt((float)currentLevel.getMoneyForStars(starsNumber) * nextLevelFinishMoneyFactor)) : (currentLevel.getMoneyForStars(starsNumber) - currentLevel.getMoneyForStars(starsForLevel))));
+			int moneyEarned = ((starsForLevel <= 0) ? currentLevel.getMoneyForStars(starsNumber) : ((starsNumber <= starsForLevel) ? (1 + Mathf.RoundToInt(currentLevel.getMoneyForStars(starsNumber) * nextLevelFinishMoneyFactor)) : (currentLevel.getMoneyForStars(starsNumber) - currentLevel.getMoneyForStars(starsForLevel))));
 			if (newRecord)
 			{
 				// A new best time adds a flat premium of 6.
@@ -1771,12 +1768,12 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		if (inputHandlers == null)
 			return;
 
-		bool leftUp = default(bool);
-		bool rightUp = default(bool);
-		bool leftPressed = default(bool);
-		bool rightPressed = default(bool);
-		bool rightHold = default(bool);
-		bool leftHold = default(bool);
+		bool leftUp = false;
+		bool rightUp = false;
+		bool leftPressed = false;
+		bool rightPressed = false;
+		bool rightHold = false;
+		bool leftHold = false;
 
 		for (int i = 0; i < inputHandlers.Length; i++)
 		{
@@ -1818,7 +1815,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		{
 			// This clears every flag before collecting player 1's input, so player 0's presses
 			// never drive the opponent chopper.
-			leftUp = (rightUp = (rightPressed = (leftPressed = (rightHold = (leftHold = default(bool))))));
+			leftUp = (rightUp = (rightPressed = (leftPressed = (rightHold = (leftHold = false)))));
 			for (int j = 0; j < inputHandlers.Length; j++)
 			{
 				if (inputHandlers[j].playerId == 1)
@@ -1900,32 +1897,32 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 	{
 		if (count)
 		{
-			timePlay = (float)timePlay + Time.deltaTime;
+			timePlay += Time.deltaTime;
 		}
 		// Splits the time into whole seconds and hundredths for the label. Example: 12.345 s gives
 		// "12" and "34".
-		float scaled = (float)timePlay * 100f;
+		float scaled = timePlay * 100f;
 		int seconds = (int)(scaled / 100f);
-		int hundredths = (int)(scaled - (float)(seconds * 100));
+		int hundredths = (int)(scaled - seconds * 100);
 		// Hundredths are zero-padded to two digits. Example: 7 becomes "07".
-		string timeMs = ((hundredths < 10) ? (string.Empty + "0" + hundredths) : (string.Empty + hundredths));
+		string timeMs = (hundredths < 10) ? ("0" + hundredths) : hundredths.ToString();
 		guiController.setTimeLabel(seconds.ToString(), timeMs);
 	}
 
 	protected void playClip(AudioClip clp)
 	{
-		if (base.audio != null && clp != null && gameManager.isPlayingSound())
+		if (audio != null && clp != null && gameManager.isPlayingSound())
 		{
-			base.audio.clip = clp;
-			base.audio.Play();
+			audio.clip = clp;
+			audio.Play();
 		}
 	}
 
 	protected void stopClip()
 	{
-		if (base.audio.isPlaying)
+		if (audio.isPlaying)
 		{
-			base.audio.Stop();
+			audio.Stop();
 		}
 	}
 
@@ -1949,16 +1946,16 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 	{
 		if (!currentLevel.isEndless() && !playingMultiplayer)
 		{
-			guiController.setPointsLabel(string.Format("{0}{1}/{2}", string.Empty, currentLevel.getCurrentPoints(), currentLevel.getDestPoints()));
+			guiController.setPointsLabel(string.Format("{0}/{1}", currentLevel.getCurrentPoints(), currentLevel.getDestPoints()));
 		}
 		else if (playingMultiplayer)
 		{
-			guiController.setPointsLabel(string.Format("{0}{1}/{2}", string.Empty, currentLevel.getCurrentPoints(), currentLevel.getDestPoints()));
-			guiController.setOpponentPoints(string.Format("{0}{1}/{2}", string.Empty, opponentPoints, currentLevel.getDestPoints()));
+			guiController.setPointsLabel(string.Format("{0}/{1}", currentLevel.getCurrentPoints(), currentLevel.getDestPoints()));
+			guiController.setOpponentPoints(string.Format("{0}/{1}", opponentPoints, currentLevel.getDestPoints()));
 		}
 		else
 		{
-			guiController.setPointsLabel(string.Empty + currentLevel.getCurrentPoints());
+			guiController.setPointsLabel(currentLevel.getCurrentPoints().ToString());
 		}
 	}
 
@@ -1967,7 +1964,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 		// Truncates rather than rounds. Example: 3.999 s shows as "3:99".
 		float scaled = val * 100f;
 		int seconds = (int)(scaled / 100f);
-		int hundredths = (int)(scaled - (float)(seconds * 100));
+		int hundredths = (int)(scaled - seconds * 100);
 		// The padding lives in the separator. Example: 5.07 s formats as "5:07", and 5.34 s as
 		// "5:34".
 		string separator = ((hundredths >= 10) ? ":" : ":0");
@@ -1984,7 +1981,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 	{
 		// Position updates are throttled to one every multiplayerPositionTimeout, 0.08 s, which is
 		// about 12 per second.
-		if (playingMultiplayer && online && !(currentChopper == null) && Time.time - lastSentMessageTime >= multiplayerPositionTimeout)
+		if (playingMultiplayer && online && currentChopper != null && Time.time - lastSentMessageTime >= multiplayerPositionTimeout)
 		{
 			lastSentMessageTime = Time.time;
 			multiplayerController.sendMyUpdate(currentChopper.transform.position.x, currentChopper.transform.position.y, currentChopper.getCurrentMoveSpeed(), currentChopper.getCurrentState(), ((TwoPlayerEndlessLevel)currentLevel).getPrevMountainCollectedIndex());
@@ -2005,7 +2002,7 @@ public class GameEngine : MonoBehaviour, MPUpdateListener
 
 	public void UpdateReceived(string participantId, float posX, float posY, float speed, ChopperState state, int lastOpponentCollected)
 	{
-		if (!(opponentChopper == null))
+		if (opponentChopper != null)
 		{
 			// The opponent's last collected mountain index changes only when they pick up a
 			// victim, so each new index counts as one point. A repeated index in later updates is
