@@ -26,7 +26,7 @@ public class Chopper : MonoBehaviour
     public AudioClip chopperClip;
     public GameObject[] explosionPrefab;
     protected bool died;
-    protected ChopperLevel gameEngine;
+    protected ChopperLevel level;
     public float basicPitch = 1f;
     protected bool finished;
     public RotorScale[] rotorsScale;
@@ -69,13 +69,9 @@ public class Chopper : MonoBehaviour
     protected float sinkSpeed = 3f;
     protected float sinkRotateSpeed = 90f;
     protected float sinkingTime = 5f;
-    protected float startCollectingTime;
+    protected float sinkingElapsedTime;
     public ParticleSystem smokeEmitter;
     protected GameManager gameManager;
-    /// <summary>
-    /// Lives above 1 turn on continuous-contact damage in Start, so resting against an obstacle
-    /// keeps costing lives.
-    /// </summary>
     protected int lastConsumedVictimObstacleIndex = -1;
     protected float hitStrength = 500f;
     protected bool hitted;
@@ -86,6 +82,10 @@ public class Chopper : MonoBehaviour
     protected List<Victim> victimsToCollect;
     public AudioClip lightClip;
     public float boostModifier = 2f;
+    /// <summary>
+    /// Lives above 1 turn on continuous-contact damage in Start, so resting against an obstacle
+    /// keeps costing lives.
+    /// </summary>
     protected bool handleCollistionStay;
 
     protected ChopperState currentState = ChopperState.LANDED_RIGHT;
@@ -108,13 +108,13 @@ public class Chopper : MonoBehaviour
     {
         if (this.sinking)
         {
-            startCollectingTime += Time.deltaTime;
+            sinkingElapsedTime += Time.deltaTime;
             this.transform.position -= Vector3.up * Time.deltaTime * sinkSpeed;
             // sign is a random magnitude in 0.5..1.5, either direction, so each wreck tilts
             // differently.
             this.transform.Rotate(0, 0, Time.deltaTime * sinkRotateSpeed * sign);
 
-            if (startCollectingTime >= sinkingTime)
+            if (sinkingElapsedTime >= sinkingTime)
             {
                 this.sinking = false;
             }
@@ -152,7 +152,6 @@ public class Chopper : MonoBehaviour
         {
             if (victimsToCollect != null && victimsToCollect.Count > 0)
             {
-                Victim localVictim = null;
                 float currDist = float.MaxValue;
                 float dist = 0f;
 
@@ -165,7 +164,6 @@ public class Chopper : MonoBehaviour
                         if (dist < currDist)
                         {
                             currDist = dist;
-                            localVictim = victimsToCollect[i];
                         }
                     }
                 }
@@ -347,7 +345,7 @@ public class Chopper : MonoBehaviour
 
     public void init(ChopperLevel lev)
     {
-        this.gameEngine = lev;
+        this.level = lev;
     }
 
     /// <summary>
@@ -392,7 +390,7 @@ public class Chopper : MonoBehaviour
 
         if (!isAIMoved)
         {
-            this.gameEngine.notifyChopperStateChanged(this, this.currentState, currentSpeed);
+            this.level.notifyChopperStateChanged(this, this.currentState, currentSpeed);
         }
     }
 
@@ -451,7 +449,7 @@ public class Chopper : MonoBehaviour
 
         // Index 0 with blink hides the model; index 1 starts sinking and disables the model
         // collider so the wreck falls through.
-        if (index == 0 && blink != false)
+        if (index == 0 && blink)
         {
             this.model.gameObject.SetActive(false);
         }
@@ -460,7 +458,7 @@ public class Chopper : MonoBehaviour
             if (index == 1)
             {
                 sign = UnityEngine.Random.value > 0.5f ? 0.5f + UnityEngine.Random.value : -0.5f - UnityEngine.Random.value;
-                startCollectingTime = 0f;
+                sinkingElapsedTime = 0f;
                 sinking = true;
                 Collider2D coll = this.model.GetComponentInChildren<Collider2D>();
                 coll.enabled = false;
@@ -489,7 +487,7 @@ public class Chopper : MonoBehaviour
 
         if (notifyEngine)
         {
-            this.gameEngine.onPlayerDied(this);
+            this.level.onPlayerDied(this);
         }
 
         if (showExplosion)
@@ -516,7 +514,7 @@ public class Chopper : MonoBehaviour
 
         this.grounded = false;
         // lives == 1 means the next obstacle hit is fatal, so smoke shows only then.
-        this.switchSmoke(1f != 0 && this.lives == 1);
+        this.switchSmoke(this.lives == 1);
         this.transform.parent = null;
         this.transform.localScale = new Vector3(1f, 1f, 1f);
         this.setModelScale(dir);
@@ -546,7 +544,7 @@ public class Chopper : MonoBehaviour
             // Ghost (AI-moved) choppers report no state changes to the engine.
             if (this.prevState != this.currentState && !isAIMoved)
             {
-                this.gameEngine.notifyChopperStateChanged(this, this.currentState, currentSpeed);
+                this.level.notifyChopperStateChanged(this, this.currentState, currentSpeed);
             }
         }
     }
@@ -560,7 +558,7 @@ public class Chopper : MonoBehaviour
         if (this.canMove())
         {
             this.grounded = false;
-            this.switchSmoke(1f != 0 && this.lives == 1);
+            this.switchSmoke(this.lives == 1);
 
             this.setModelScale(dir);
 
@@ -604,7 +602,7 @@ public class Chopper : MonoBehaviour
 
             if (prevState != currentState || boostChanged)
             {
-                this.gameEngine.notifyChopperStateChanged(this, this.currentState, realSpeed);
+                this.level.notifyChopperStateChanged(this, this.currentState, realSpeed);
             }
         }
     }
@@ -702,14 +700,14 @@ public class Chopper : MonoBehaviour
                 grounded = true;
                 this.switchSmoke(false);
                 currentSpeed = 1f;
-                if (this.gameEngine != null)
+                if (this.level != null)
                 {
                     // Parenting to the pad makes the chopper ride a moving pad; watch clears the
                     // parent on take-off.
                     this.transform.parent = colis.collider.gameObject.transform;
 
                     // A true result means this landing ends the run, so the engines stop.
-                    if (this.gameEngine.handleLanded(colis.collider.gameObject.GetComponent<Landing>()))
+                    if (this.level.handleLanded(colis.collider.gameObject.GetComponent<Landing>()))
                     {
                         this.handleFinalLanded();
                     }
@@ -832,10 +830,10 @@ public class Chopper : MonoBehaviour
 
             if (vict.getMountain() != null)
             {
-                gameEngine.notifyCollectedFromMountain(this, vict.getMountain());
+                level.notifyCollectedFromMountain(this, vict.getMountain());
             }
 
-            gameEngine.changePoints(this, vict.points);
+            level.changePoints(this, vict.points);
 
             if (this.lightObject != null && this.lightObject.isVisible())
             {
@@ -888,7 +886,7 @@ public class Chopper : MonoBehaviour
 
             if (prevState != currentState)
             {
-                this.gameEngine.notifyChopperStateChanged(this, this.currentState, currentSpeed);
+                this.level.notifyChopperStateChanged(this, this.currentState, currentSpeed);
             }
         }
         // Runs even when not falling, so rotor speed follows currentSpeed after landing.

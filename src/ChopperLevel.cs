@@ -86,7 +86,7 @@ public class ChopperLevel : MonoBehaviour, MountainContainer
         this.currentSpecialEmitters = new List<SpecialObstacleEmiter>();
         if (this.deathArea != null)
         {
-            this.deathArea.initGameEngine(this);
+            this.deathArea.initLevel(this);
         }
 
         this.dynamicMountains = new List<DynamicMountain>();

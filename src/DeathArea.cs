@@ -5,11 +5,11 @@ using UnityEngine;
 /// </summary>
 public class DeathArea : MonoBehaviour
 {
-    protected ChopperLevel gameEngine;
+    protected ChopperLevel level;
 
-    public void initGameEngine(ChopperLevel game)
+    public void initLevel(ChopperLevel level)
     {
-        this.gameEngine = game;
+        this.level = level;
     }
 
     void OnTriggerEnter2D(Collider2D collid)
@@ -20,7 +20,7 @@ public class DeathArea : MonoBehaviour
             Debug.Log("HAS COLLECTABLE DEAD!");
             Victim victim = collid.gameObject.GetComponent<Victim>();
             victim.handleDied();
-            gameEngine.handleLostVictim();
+            level.handleLostVictim();
         }
     }
 

@@ -15,13 +15,13 @@ public class DecorationsGenerator : MountainSpawner, MountainContainer
     public DynamicMountain[] mountainsPrefabs;
     public Transform itemSpawnPoint;
     protected List<DynamicMountain> decorations;
-    protected ChopperLevel gameEngine;
+    protected ChopperLevel level;
 
 
     public void init(ChopperLevel endlessLevel)
     {
         this.decorations = new List<DynamicMountain>();
-        this.gameEngine = endlessLevel;
+        this.level = endlessLevel;
         this.spawnInitial();
     }
 
@@ -88,7 +88,7 @@ public class DecorationsGenerator : MountainSpawner, MountainContainer
             x = this.getRandomXPos();
         }
         go.transform.position = new Vector3(x, y, this.transform.position.z);
-        dyn.init(gameEngine, this);
+        dyn.init(level, this);
         decorations.Add(dyn);
 
         if (dyn is DynamicPlaneSpawner)
