@@ -123,7 +123,7 @@ public class ChopperLevel : MonoBehaviour, MountainContainer
     /// </summary>
     public string getLeaderboardId()
     {
-        return (string) this.androidLeaderboard;
+        return this.androidLeaderboard;
     }
 
     public void notifyChopperStateChanged(Chopper chopper, ChopperState st, float speed)
@@ -152,23 +152,23 @@ public class ChopperLevel : MonoBehaviour, MountainContainer
     /// </summary>
     protected virtual void initLandings()
     {
-        GameObject i = (GameObject) GameObject.Instantiate(this.gameManager.getCurrentLandingPrefab());
-        i.transform.position = this.initialLanding.transform.position;
-        i.transform.parent = this.initialLanding.transform.parent;
-        Landing h = i.GetComponent<Landing>();
+        GameObject landingObject = (GameObject) GameObject.Instantiate(this.gameManager.getCurrentLandingPrefab());
+        landingObject.transform.position = this.initialLanding.transform.position;
+        landingObject.transform.parent = this.initialLanding.transform.parent;
+        Landing landing = landingObject.GetComponent<Landing>();
         if (this.initialLanding == this.destLanding)
         {
-            destLanding = h;
+            destLanding = landing;
         }
         for (int j = 0; j < this.landings.Length; j++)
         {
             if (this.landings[j] == this.initialLanding)
             {
-                this.landings[j] = h;
+                this.landings[j] = landing;
             }
         }
         Destroy(this.initialLanding.gameObject);
-        this.initialLanding = h;
+        this.initialLanding = landing;
     }
 
     /// <summary>

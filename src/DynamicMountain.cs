@@ -97,8 +97,7 @@ public class DynamicMountain : MonoBehaviour
             return;
 
         List<Transform> locations = new List<Transform>();
-        int i;
-        for (i = 0; i < this.victimLocations.Length; i++)
+        for (int i = 0; i < this.victimLocations.Length; i++)
         {
             locations.Add(this.victimLocations[i]);
         }

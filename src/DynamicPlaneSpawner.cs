@@ -15,7 +15,7 @@ public class DynamicPlaneSpawner : DynamicMountain
 		int currentPoints = l.getCurrentPoints();
 		// Speed and spawn rate scale with score: 50 points gives a factor of 1.5, 200 points gives
 		// 3.
-		float difficultyFactor = 1 + (float)currentPoints/100f;
+		float difficultyFactor = 1 + currentPoints/100f;
 		
 		// Exactly one spawner stays active; the others are hidden so they neither show nor update.
 		for ( int i = 0; i < planesSpawners.Length; i++ )

@@ -128,7 +128,7 @@ public class DynamicSpawner : MonoBehaviour
 	{
 		int rand = UnityEngine.Random.Range(0, movingObjectPrefabs.Length);
 		
-		GameObject go = PoolManager.Spawn(movingObjectPrefabs[rand]) as GameObject;
+		GameObject go = PoolManager.Spawn(movingObjectPrefabs[rand]);
 		
 		go.transform.parent = itemsParent;
 		

@@ -73,7 +73,7 @@ public class EndlessChopperLevel : ChopperLevel
 
     public override bool hasTimeResult()
     {
-        return !(this.victimsToCollect == -1);
+        return this.victimsToCollect != -1;
     }
 
 
@@ -190,13 +190,13 @@ public class EndlessChopperLevel : ChopperLevel
 
 
     /// <summary>
-    /// Spawners alternate side each call. ss keeps the side used for this mountain so the prefab
+    /// Spawners alternate side each call. side keeps the side used for this mountain so the prefab
     /// can be picked from that side's list. A special prefab advances the side a second time.
     /// </summary>
     protected void spawnNewMountain()
     {
         float xPos = mountainSpawners[currentMountainSpawnerIndex].getRandomXPos();
-        int ss = currentMountainSpawnerIndex;
+        int side = currentMountainSpawnerIndex;
         if (this.shouldPlaceOnCenter())
         {
             xPos = 0f;
@@ -237,7 +237,7 @@ public class EndlessChopperLevel : ChopperLevel
             prefb = this.handleSpecialObstacleSpawnersWhenSpawning();
             if (prefb == null)
             {
-                prefb = this.getRandomMountainPrefab(ss);
+                prefb = this.getRandomMountainPrefab(side);
                 this.victimGenerated++;
             }
             else
@@ -336,8 +336,7 @@ public class EndlessChopperLevel : ChopperLevel
             {
                 if (this.specialsEmitters[i].useAsDynamicMountain())
                 {
-                    DynamicMountain dynObj = this.specialsEmitters[i].getDynamicMountainPrefab();
-                    return dynObj;
+                    return this.specialsEmitters[i].getDynamicMountainPrefab();
                 }
                 else
                 {

@@ -120,7 +120,7 @@ public abstract class GeneralMultiplayerController : MonoBehaviour {
 		float recvSpeed = BitConverter.ToSingle(data, 10);
 		byte recvState = data[14];
 		byte recvMountain = data[15];
-		int tmpMountain = recvMountain - 1;
+		int prevCollectedMountain = recvMountain - 1;
 		
 		if (updateListener != null)
 		{
@@ -128,13 +128,13 @@ public abstract class GeneralMultiplayerController : MonoBehaviour {
 				senderId,
 				recvPosX,
 				recvPosY,
-				recvSpeed, (ChopperState)recvState, tmpMountain);
+				recvSpeed, (ChopperState)recvState, prevCollectedMountain);
 		}
 	}
 	
 	/// <summary>
-	/// Requires at least two players in the list. It returns the id with the lower ordinal-culture
-	/// order, matching isLower.
+	/// Requires at least two players in the list. It returns the id that sorts first in the current
+	/// culture.
 	/// </summary>
 	public string getHostId (){
 		if (currentPlayers [0].playerId.CompareTo (currentPlayers [1].playerId) == -1) {
@@ -234,8 +234,7 @@ public abstract class GeneralMultiplayerController : MonoBehaviour {
 	/// </summary>
 	protected void processMessageReceived (string senderId, byte[] data)
 	{
-		// This local hides the field and is never compared, so the version is not checked.
-		byte _protocolVersion = data[0];
+		// The version byte is not checked.
 		char header = (char)data[1];
 		
 		if (header == 'U' && data.Length == _updateMessageLength)

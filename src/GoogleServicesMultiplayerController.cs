@@ -51,12 +51,9 @@ public class GoogleServicesMultiplayerController : GeneralMultiplayerController,
 
 	public override void initMultiplayerEngine (MPUpdateListener updateL, ActionWithBool onSuccess, Action onFailure, ActionWithFloat onProgress){
 		base.initMultiplayerEngine (updateL, onSuccess, onFailure, onProgress);
-		bool active = true;
 		Debug.Log ("Activating Google Play services");
-		if (active) {
-			PlayGamesPlatform.Activate();
-			PlayGamesPlatform.Instance.RegisterInvitationDelegate((invitation, shouldAutoAccept) => updateListener.notifyInvitationReceived(shouldAutoAccept));
-		}
+		PlayGamesPlatform.Activate();
+		PlayGamesPlatform.Instance.RegisterInvitationDelegate((invitation, shouldAutoAccept) => updateListener.notifyInvitationReceived(shouldAutoAccept));
 	}
 	
 	

@@ -49,8 +49,7 @@ public class LevelsToSelect : ScrolledArea {
 	}
 
 	protected void setScale(){
-		float aspect;
-		aspect = (float)Screen.width / (float)Screen.height;
+		float aspect = (float)Screen.width / Screen.height;
 		
 		Debug.Log("Aspect: " + aspect);
 		// Scale grows with the screen aspect; at 16:9 it is 1.7777778 × 1.7777778, about 3.16.
@@ -161,7 +160,6 @@ public class LevelsToSelect : ScrolledArea {
 
 		firstExpertButtonIndex = buttons.Count;
 
-		Vector3 nextButtonDelta = new Vector3(0,1,0);
 		currentPosition =  new Vector3(scrolledObject.position.x, buttons[buttons.Count-1].transform.position.y, buttons[buttons.Count-1].transform.position.z)
 			+ nextButtonDelta;
 		currentPosition += 2 * nextButtonDelta;

@@ -9,8 +9,7 @@ public class MountainSpawner : MonoBehaviour {
 	/// Returns a uniformly random X between leftLoc and rightLoc.
 	/// </summary>
 	public float getRandomXPos (){
-		Vector3 location = leftLoc.position;
-		return location.x + Random.value * (rightLoc.position.x - leftLoc.position.x);
+		return leftLoc.position.x + Random.value * (rightLoc.position.x - leftLoc.position.x);
 	}
 	
 	

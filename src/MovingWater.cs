@@ -5,8 +5,7 @@ public class MovingWater : CameraMoving
 	protected override void handleMove ()
 	{
 		// Eases speed toward currentDestSpeed instead of jumping.
-		float newSpeed = Mathf.Lerp(currentMoveSpeed,currentDestSpeed,Time.deltaTime*speedChangeSpeed);
-		currentMoveSpeed = newSpeed;
+		currentMoveSpeed = Mathf.Lerp(currentMoveSpeed,currentDestSpeed,Time.deltaTime*speedChangeSpeed);
 		
 		Vector3 moveChange = Vector3.up*Time.deltaTime*currentMoveSpeed;
 		

@@ -44,11 +44,11 @@ public class Pump : MonoBehaviour {
 				waiting = false;
 			}
 		} else {
-			float currrentTime = rotateSpeed * Time.deltaTime;
+			float rotateStep = rotateSpeed * Time.deltaTime;
 			if(!rotateUp){
-				currrentTime = -currrentTime;
+				rotateStep = -rotateStep;
 			}
-			toRotateTransform.Rotate(new Vector3(0, 0, currrentTime));
+			toRotateTransform.Rotate(new Vector3(0, 0, rotateStep));
 			if(rotateUp){
 				// Euler Z comes back as 0 to 360, so it is mapped to -180 to 180 to compare with
 				// negative limits. Example: 350 becomes -10.

@@ -27,8 +27,7 @@ public class RocketSpawner : SpecialObstacleEmiter
 	
 	protected float getDifficultyFactor ( int points )
 	{
-		float diffFactor = 1 + (float)points/100f;
-		return diffFactor;
+		return 1 + points/100f;
 	}
 	
 	public override bool shouldUseObstacleEmitter (int points, int mountainsGenerated, float playTime)

@@ -32,7 +32,7 @@ public class StarsLevel : ChopperLevel {
 			dynamicSpawners[i].init(difficulty);
 		}
 
-		if (currentChopper != null && currentChopper.needsVictims () == true) {
+		if (currentChopper != null && currentChopper.needsVictims ()) {
 			currentChopper.initVictims (this.transform);
 			
 		}

@@ -63,9 +63,9 @@ public class TwoPlayerEndlessLevel : EndlessChopperLevel
 		// An empty list never spawns more from here.
 		if ( dynamicMountains.Count > 0 )
 		{
-			Vector3 lastMountainHeight = dynamicMountains[dynamicMountains.Count-1].transform.position;
+			Vector3 lastMountainPosition = dynamicMountains[dynamicMountains.Count-1].transform.position;
 		
-			if ( lastMountainHeight.y - gameEngine.cameraMoving.transform.position.y  < yDiffToSpawn
+			if ( lastMountainPosition.y - gameEngine.cameraMoving.transform.position.y  < yDiffToSpawn
 					&& victimGenerated < victimsToCollect)
 			{
 				return true;
