@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Issue 4: the chapter levels through the host's scene, then their rules.</summary>
+/// <summary>The chapter levels through the host's scene, then their rules.</summary>
 public class ChapterTests
 {
 	static readonly string[] win3 = { "Right 2 0", "Left 1.8 0.7", "Right 1.8 0.5", "Left 1.8 2" };

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: the endless run through the host's scene, then its rules.</summary>
+/// <summary>The endless run through the host's scene, then its rules.</summary>
 public class EndlessTests
 {
 	static EndlessChopperLevel start(TestHost t)

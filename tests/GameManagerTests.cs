@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 2: the progress rules the chapter jobs rest on.</summary>
+/// <summary>The progress rules the chapter jobs rest on.</summary>
 public class GameManagerTests
 {
 	GameManager manager;

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 7: the menus and services through the host's scene, then their rules.</summary>
+/// <summary>The menus and services through the host's scene, then their rules.</summary>
 public class MenuTests
 {
 	const string interstitial = "Interstitial shown";

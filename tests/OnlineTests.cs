@@ -6,7 +6,7 @@ using GooglePlayGames.BasicApi.Multiplayer;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6: the online race through the Google Play Games stand-in, then the message rules.</summary>
+/// <summary>The online race through the Google Play Games stand-in, then the message rules.</summary>
 public class OnlineTests
 {
 	const string connect = "click GameEngine playMultiplayer", quick = "click GameEngine quickRace", confirm = "click GameEngine confirmMultiplayer";

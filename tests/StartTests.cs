@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3: the game's start through the host's scene.</summary>
+/// <summary>The game's start through the host's scene.</summary>
 public class StartTests
 {
 	[Fact]
